@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace VistingDoctor.Data.Entities
+{
+    /// <summary>
+    /// Both lists come from the two zipped lookups in SearchUseCase.
+    /// </summary>
+    public class SearchLookups
+    {
+        public List<LookupItem> StausList { get; set; }
+        public List<LookupItem> SpecialistsList { get; set; }
+    }
+}

@@ -1,0 +1,40 @@
+using Newtonsoft.Json;
+using System.Runtime.Serialization.Json;
+using System.IO;
+
+namespace VistingDoctor.Data
+{
+    public static class JsonUtils
+    {
+        /// <summary>
+        /// Object to josn.
+        /// </summary>
+        /// <returns>The to josn.</returns>
+        public static string ObjectToJosn(object o)
+        {
+            // Writing uses DataContractJsonSerializer, so data contract attributes decide the
+            // output.
+            MemoryStream stream = new MemoryStream();
+
+            DataContractJsonSerializer ser = new DataContractJsonSerializer(o.GetType());
+            ser.WriteObject(stream, o);
+
+            // Rewind first, or ReadToEnd starts at the end and returns an empty string.
+            stream.Position = 0;
+            StreamReader sr = new StreamReader(stream);
+
+            return sr.ReadToEnd();
+        }
+
+        /// <summary>
+        /// Jsons to object.
+        /// </summary>
+        /// <returns>The to object.</returns>
+        /// <typeparam name="T">The 1st type parameter.</typeparam>
+        public static T JosnToObject<T>(string o)
+        {
+            // Reading uses Json.NET, a different serializer from the writer above.
+            return JsonConvert.DeserializeObject<T>(o);
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Globalization;
+using Xamarin.Forms;
+
+namespace VistingDoctor.UI.Converters
+{
+    public class ItemTappedEventArgsConverter : IValueConverter
+    {
+        /// <summary>
+        /// This hands the tapped item to a command instead of the event args. Any other input, null
+        /// included, throws ArgumentException.
+        /// </summary>
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            var itemTappedEventArgs = value as ItemTappedEventArgs;
+            if (!(value is ItemTappedEventArgs))
+            {
+                throw new ArgumentException("Expected value to be of type ItemTappedEventArgs", "value");
+            }
+
+            return itemTappedEventArgs.Item;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System.Windows.Input;
+using Xamarin.Forms;
+
+namespace VistingDoctor.UI.CustomViews
+{
+    public class RTLDatePicker : DatePicker
+    {
+        /// <summary>
+        /// Holds a command for date changes; nothing in this class invokes it.
+        /// </summary>
+        public static readonly BindableProperty SelctedDateChangedProperty = BindableProperty.Create(nameof(SelctedDateChanged), typeof(ICommand), typeof(RTLDatePicker), null, BindingMode.OneWay);
+
+
+        /// <summary>
+        /// Defaults to null when no command is bound.
+        /// </summary>
+        public ICommand SelctedDateChanged
+        {
+            get => (ICommand)GetValue(SelctedDateChangedProperty);
+            set => SetValue(SelctedDateChangedProperty, value);
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Linq;
+
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+namespace VistingDoctor.UI.CustomViews
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class RangeQuestionView1 : ViewCell
+    {
+        public RangeQuestionView1()
+        {
+            InitializeComponent();
+            View.FlowDirection = Resx.Language.GetFlowDirection();
+        }
+        /// <summary>
+        /// Empty text marks the answer with "-1" first; the final assignment below then replaces it
+        /// with an empty string, so an empty cell ends with FianlValue "".
+        /// </summary>
+        public void Handle_TextChanged(object sender, Xamarin.Forms.TextChangedEventArgs arg)
+        {
+            var boxEntry = sender as BoxEntry;
+            var enteredText = boxEntry.Text;
+            
+            if (string.IsNullOrEmpty(enteredText))
+            {
+                boxEntry.FianlValue = "-1";
+            }
+            else if (enteredText.Contains("-"))
+            {
+                // Minus signs are dropped so a typed "-5" is kept as "5".
+                enteredText = enteredText.Replace("-", string.Empty);
+            }
+            
+            // Writing Text raises TextChanged again; the second pass finds no minus or decimal
+            // point, so it settles.
+            boxEntry.Text = Utils.CleanStringFromDecimalPoints(enteredText);
+            boxEntry.FianlValue = string.IsNullOrEmpty(enteredText) ? "" : (Utils.ConvertArabicIntegerToEnglish(boxEntry.Text)).ToString();
+        }
+
+    }
+}

@@ -1,0 +1,335 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Reactive.Linq;
+using System.Threading.Tasks;
+using Prism.Commands;
+using Prism.Navigation;
+using VistingDoctor.Data.Entities;
+using VistingDoctor.Domain.Repository;
+using VistingDoctor.Domain.Schedulers;
+using VistingDoctor.UI.Resx;
+
+namespace VistingDoctor.UI.ViewModels
+{
+    /// <summary>
+    /// View model for a periodic evaluation: loads server questions, adds a local notes row,
+    /// validates answers per question type and submits them.
+    /// </summary>
+    public class FillPeriodicEvaluationPageViewModel: BaseVDViewModel
+    {
+
+        /// <summary>
+        /// Holds the loaded questions in server order plus one trailing notes item; the view and
+        /// the multi-select answer indexes both rely on this order.
+        /// </summary>
+        public ObservableCollection<EvaluationQuestion> Items { get; set; }
+
+        public static readonly string PeriodicEvaluationID = "PeriodicEvaluationID";
+        public static readonly string PeriodicEvaluationTitle = "PeriodicEvaluationTitle";
+
+
+        public DelegateCommand SaveEvaluationCommad { get; set; }
+
+        private string _Notes;
+        public string Notes
+        {
+            get { return _Notes; }
+            set { SetProperty(ref _Notes, value); }
+        }
+
+        private string _Title;
+        public string Title
+        {
+            get { return _Title; }
+            set { SetProperty(ref _Title, value); }
+        }
+
+        string evaluationID;
+
+
+        /// <summary>
+        /// Request codes passed to RetryRequest to choose which call to repeat.
+        /// </summary>
+        private readonly int LOAD_FILL_INFO = 0;
+        private readonly int SAVE_REQ = 1;
+
+        private readonly IVDRepository vdrepository;
+        private readonly ISchedulerFacade schedulerFacade;
+        public FillPeriodicEvaluationPageViewModel( IVDRepository vdrepositor,ISchedulerFacade schedulerFacade , INavigationService navigationService) : base(navigationService)
+        {
+            vdrepository = vdrepositor;
+            this.schedulerFacade = schedulerFacade;
+            SaveEvaluationCommad = new DelegateCommand(SaveEvaluation);
+            Items = new ObservableCollection<EvaluationQuestion>();
+        }
+
+
+
+        /// <summary>
+        /// Loads only when nothing is loaded and no load is running, so returning to the page keeps
+        /// the user's answers instead of refetching.
+        /// </summary>
+        public override void OnNavigatedTo(INavigationParameters parameters)
+        {
+            if (parameters.ContainsKey(PeriodicEvaluationID)) {
+                evaluationID = parameters.GetValue<string>(PeriodicEvaluationID);
+                Title = parameters.GetValue<string>(PeriodicEvaluationTitle);
+            }
+            if (Items.Count == 0 && !Loading) {
+                LoadEvaluationInfo();
+            }
+        }
+
+
+        /// <summary>
+        /// async void because it is started from navigation and retry; exceptions in it are not
+        /// observed by any caller.
+        /// </summary>
+        private async void LoadEvaluationInfo()
+        {
+            Loading = true;
+            await Task.Delay(500);
+      
+            // The subscription disposes itself in both callbacks, since only one result is
+            // expected.
+            subscription = vdrepository.GetPeriodicEvaluationInfo(evaluationID)
+                .SubscribeOn(schedulerFacade.GetIOScheduler())
+                .ObserveOn(schedulerFacade.GetMainScheduler())
+                .Subscribe(x => {
+                    ResSuccess(x.value);
+                    subscription.Dispose();
+                }, (ex) => {
+                    Error = true;
+                    subscription.Dispose();
+                    // Marks Error first so the page can show its error state; request code 0 is
+                    // LOAD_FILL_INFO so a retry reloads.
+                    HandleFilure(ex, 0, false, true, false);
+                });
+        }
+
+
+        /// <summary>
+        /// Clears Items before rebuilding so a retry does not duplicate questions; the notes row is
+        /// added last.
+        /// </summary>
+        private async void ResSuccess(System.Collections.Generic.List<EvaluationQuestion> evaluation)
+        {
+            Items.Clear();
+            evaluation.ForEach(Format);
+            AddNotes();  
+            await Task.Delay(1000);
+            Success = true;
+        }
+
+
+        /// <summary>
+        /// Type 1 is shown as a single-choice list, type 2 as a from/to range; other types are
+        /// added without either flag and are not validated.
+        /// </summary>
+        private void Format(EvaluationQuestion question) {
+            if(question.questionTypeId == 1)
+            {
+                question.IsMultiSelectQuestion = true;
+                // Answers find their question through questionIndex instead of a captured
+                // reference.
+                question.TestCom = new DelegateCommand<object>((obje) => {
+                    Answer p = (Answer)obje;
+                    AnswerSelected(p, Items[p.questionIndex]);
+                });
+                foreach (var item in question.questionAnswerDto)
+                {
+                    // Items.Count before the Add below equals this question's index, e.g. the
+                    // third question added gets index 2.
+                    item.questionIndex = Items.Count;
+                }
+            }
+            else if(question.questionTypeId == 2)
+            {
+                question.IsRangeQuestion = true;
+            }
+            Items.Add(question);
+        }
+
+
+        /// <summary>
+        /// Synthetic notes item with no server ids; SaveEvaluation reads it back into req.Notes.
+        /// </summary>
+        private void AddNotes() {
+            EvaluationQuestion q = new EvaluationQuestion();
+            q.isNotes = true;
+            q.evaluationQuestionName = AppResources.notes;
+            Items.Add(q);
+        }
+
+        /// <summary>
+        /// Behaves as a single-choice toggle: every answer is cleared, then the tapped one is
+        /// flipped. Because of the clear, tapping the selected answer again selects it once more
+        /// rather than deselecting it.
+        /// </summary>
+        public void AnswerSelected(Answer answer , EvaluationQuestion question)
+        {
+            foreach (Answer item in question.questionAnswerDto)
+            {
+                item.IsSelectedAnswer = false;
+                if (item.id.Equals(answer.id)) {
+                    answer.IsSelectedAnswer = !answer.IsSelectedAnswer;
+                }    
+            }
+
+            // Recomputed from the flags so SelctedAnswerID is null when nothing is selected and
+            // validation fails.
+            question.SelctedAnswerID = null;
+            foreach (Answer item in question.questionAnswerDto)
+            {
+                if (item.IsSelectedAnswer) {
+                    question.SelctedAnswerID = item.id;
+                }
+                question.ErrorMessage = "";
+            }
+        }
+
+
+        private bool ValidateAnswes()
+        {
+            foreach (EvaluationQuestion item in Items)
+            {
+                if (item.IsMultiSelectQuestion) {
+                    if (string.IsNullOrEmpty(item.SelctedAnswerID)) {
+                        item.ErrorMessage = AppResources.answer_question;
+                        item.HasError = true;
+                    } else {
+                        item.ErrorMessage = "";
+                        item.HasError = false;
+                    }
+                } else if (item.IsRangeQuestion) {
+                    // -1 on either bound means that bound has not been entered; each combination
+                    // gets its own message.
+                    if (item.RangeToFianl == -1 && item.RangeFromFianl == -1)
+                    {
+                        item.ErrorMessage = AppResources.answer_question;
+                        item.HasError = true;
+                    }
+                    else if (item.RangeToFianl == -1 && item.RangeFromFianl >-1)
+                    {
+                        item.ErrorMessage = AppResources.to_required;
+                        item.HasError = true;
+                    }
+                    else if (item.RangeToFianl > -1 && item.RangeFromFianl == -1)
+                    {
+                        item.ErrorMessage = AppResources.from_required;
+                        item.HasError = true;
+                    }
+                    else if (item.RangeToFianl < item.RangeFromFianl)
+                    {
+                        item.ErrorMessage = AppResources.max_less_min;
+                        item.HasError = true;
+                    }
+                    else {
+                        item.ErrorMessage = "";
+                        item.HasError = false;
+                    }
+
+                } else if (item.isNotes) {
+                    Console.Write("");
+                }
+            }
+
+            // Validation marks every item before this check, so all errors show at once.
+            bool IsValid = true;
+            foreach (EvaluationQuestion item in Items)
+            {
+                if (item.HasError) {
+                    IsValid = false;
+                    break;
+                }
+            }
+
+            if (IsValid == false) { 
+                ShowToast(AppResources.answe_all); 
+            }
+            return IsValid;
+        }
+
+
+
+        /// <summary>
+        /// Items[0] is a server question here because validation passed only after loading, and the
+        /// notes row is always last.
+        /// </summary>
+        private void SaveEvaluation() {
+            if (ValidateAnswes())
+            {
+                PeriodicEvaluationAnswers req = new PeriodicEvaluationAnswers() {
+                    HospitalEnrollmentId = Items[0].hospitalEnrollmentId,
+                    Id = evaluationID,
+                    Notes = Notes,
+                };
+
+                System.Collections.Generic.List<PeriodicEvaluationQuestionAnswer> Qs = new System.Collections.Generic.List<PeriodicEvaluationQuestionAnswer>();
+                foreach (EvaluationQuestion item in Items)
+                {
+                    if (item.isNotes)
+                    {
+                        // The notes row's text overrides the Notes property copied into req above.
+                        req.Notes = item.notes;
+                    }
+                    else {
+                        Qs.Add(new PeriodicEvaluationQuestionAnswer() { 
+                            EvaluationQuestionId = item.evaluationQuestionId,
+                            HospitalEnrollmentId = item.hospitalEnrollmentId,
+                            McqEvaluationAnswerId = item.SelctedAnswerID,
+                            PeriodicEvaluationId = item.periodicEvaluationId,
+                            RangeFrom = item.RangeFromFianl,
+                            RangeTo = item.RangeToFianl
+                        });
+                    }
+                }
+                req.PeriodicEvaluationQuestionAnswers = Qs;
+                ShowLoadingDialog();
+        
+ 
+                subscription = vdrepository.SavePeriodicEvaluation(req)
+                    .SubscribeOn(schedulerFacade.GetIOScheduler())
+                    .ObserveOn(schedulerFacade.GetMainScheduler())
+                    .Subscribe((x) => {
+                        HideLoadingDialog();
+                        // When success is false the dialog closes but the page stays open with no
+                        // message.
+                        if (x.success) { 
+                            ShowToast(x.successMessage);
+                            VDDetailsPageViewModel.REFRESH = true;
+                            GoBack();
+                        }
+                        subscription.Dispose();
+
+                    }, (ex) => {
+                        HideLoadingDialog();
+                        subscription.Dispose();
+                        HandleFilure(ex);
+                    });
+           
+            }
+
+
+        }
+
+
+        /// <summary>
+        /// Sets Loading before reloading so OnNavigatedTo does not start a second load at the same
+        /// time.
+        /// </summary>
+        public override void RetryRequest(int ReqCode = 0)
+        {
+            Loading = true;
+            if (ReqCode == LOAD_FILL_INFO)
+            {
+                LoadEvaluationInfo();
+            }
+            else if (ReqCode == SAVE_REQ)
+            {
+                SaveEvaluation();
+            }
+        }
+
+    }
+}
