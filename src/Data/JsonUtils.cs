@@ -10,7 +10,7 @@ namespace VistingDoctor.Data
         /// Object to josn.
         /// </summary>
         /// <returns>The to josn.</returns>
-        public static string ObjectToJosn(object o)
+        public static string ObjectToJosn(this object o)
         {
             // Writing uses DataContractJsonSerializer, so data contract attributes decide the
             // output.
@@ -31,7 +31,7 @@ namespace VistingDoctor.Data
         /// </summary>
         /// <returns>The to object.</returns>
         /// <typeparam name="T">The 1st type parameter.</typeparam>
-        public static T JosnToObject<T>(string o)
+        public static T JosnToObject<T>(this string o)
         {
             // Reading uses Json.NET, a different serializer from the writer above.
             return JsonConvert.DeserializeObject<T>(o);

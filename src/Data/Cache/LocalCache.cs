@@ -1,8 +1,9 @@
 using ReactiveUI;
-using Settings = VistingDoctor.Data.Settings.Settings;
 
 namespace VistingDoctor.Data.Cache
 {
+    // Inside the namespace, so it wins over the namespace VistingDoctor.Data.Settings.
+    using Settings = VistingDoctor.Data.Settings.Settings;
     /// <summary>
     /// Login state lives in app settings; a key counts as cleared when set to null.
     /// </summary>

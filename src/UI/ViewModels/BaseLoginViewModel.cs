@@ -9,7 +9,6 @@ using Prism.Ioc;
 using Prism.Navigation;
 using VistingDoctor.Data;
 using VistingDoctor.Data.Entities;
-using VistingDoctor.Data.Extensions;
 using VistingDoctor.Data.Repository.DataSources;
 using VistingDoctor.Domain.Schedulers;
 using VistingDoctor.UI.Resx;

@@ -1,4 +1,5 @@
 using System;
+using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using VistingDoctor.Data;

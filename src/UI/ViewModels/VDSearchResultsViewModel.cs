@@ -23,6 +23,16 @@ namespace VistingDoctor.UI.ViewModels
         public static readonly string STATUS_ID = "STATUS_ID";
         public const int TYPE_MY_TASKS = 1, TYPE_SEARCH = 2, TYPE_APPROVED_REQUEST = 3;
         /// <summary>
+        /// The list kinds as callers pass them in DATA_TYPE; each equals its TYPE_ number, since
+        /// OnNavigatingTo reads the value as int.
+        /// </summary>
+        public enum DataType
+        {
+            MyTasks = TYPE_MY_TASKS,
+            Search = TYPE_SEARCH,
+            ApprovedRequests = TYPE_APPROVED_REQUEST
+        }
+        /// <summary>
         /// Static and set by the details page. It is used once, on the next OnNavigatedTo, and only
         /// when items are already loaded.
         /// </summary>

@@ -11,6 +11,8 @@ namespace VistingDoctor.UI.Views
         SlideFromLeft,
         SlideFromRight,
         SlideFromTop,
-        SlideFromBottom
+        SlideFromBottom,
+        SlideFromLeftIOS,
+        SlideFromRightIOS
     }
 }

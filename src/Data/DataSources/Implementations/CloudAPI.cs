@@ -3,10 +3,11 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using Refit;
 using VistingDoctor.Data.Repository.DataSources;
-using Settings = VistingDoctor.Data.Settings.Settings;
 
 namespace VistingDoctor.Data.DataSources.Implementations
 {
+    // Inside the namespace, so it wins over the namespace VistingDoctor.Data.Settings.
+    using Settings = VistingDoctor.Data.Settings.Settings;
     /// <summary>
     /// Holds one HttpClient whose default Authorization header is shared by every Refit call made
     /// through API.
@@ -22,7 +23,8 @@ namespace VistingDoctor.Data.DataSources.Implementations
         public CloudAPI()
         {
             client = new HttpClient();
-            client.BaseAddress = new Uri(BASE_URL);
+            // A stored BASE_URL setting points the client at another server.
+            client.BaseAddress = new Uri(Settings.GetValue("BASE_URL", BASE_URL));
 
             // Reads the cached token once at construction; after a new login AddToken must be
             // called again.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reactive.Linq;
-using Plugin.FirebasePushNotification.Abstractions.Enumerations;
 using VistingDoctor.Data.DataSources.Implementations;
 using VistingDoctor.Data.Entities;
 using VistingDoctor.Data.Entities.Requests;

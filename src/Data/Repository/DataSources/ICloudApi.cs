@@ -1,80 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Reactive.Linq;
+using Refit;
+using VistingDoctor.Data.Entities;
+using VistingDoctor.Data.Entities.Requests;
+
 namespace VistingDoctor.Data.Repository.DataSources
 {
-    using System;
-    using System.Collections.Generic;
-    using VistingDoctor.Data.Entities;
-    using VistingDoctor.Data.Entities.Requests;
-
-    using Refit;
-    using VistingDoctor.UI.Resx;
-
-
     /// <summary>
-    /// Default Authorization header for every method; the real value comes from the HttpClient's
-    /// default headers.
+    /// Refit sends these headers on every call in this interface; methods below add or override
+    /// headers only for their own request.
     /// </summary>
-    [Headers("Authorization: Bearer")]
+    [Headers("Accept:application/json", "X-API-KEY:YOUR_API_KEY", "Cache-Control:no-cache")]
     public interface ICloudApi
     {
-        /// <summary>
-        /// Form-encoded body, so the Content-Type header is overridden here.
-        /// </summary>
-        [Post("/api/v1/auth/login/VisitingDoctors")]
-        [Headers("Content-Type: application/x-www-form-urlencoded")]
-        IObservable<LoginResponseEntity> Login([Body(BodySerializationMethod.UrlEncoded)] Dictionary<string, string> data, [Header("language")] string lang, [Header("login-type")] string loginType);
-
-        [Get("/api/v1/lookups/GetSpecialties")]
-        IObservable<Lookup> GetSpecialities([Header("language")] string lang);
-
-        [Get("/api/v1/lookups/GetStatus")]
-        IObservable<Lookup> GetStatus([Header("language")] string lang);
-
-        [Get("/api/v1/lookups/GetVisaTypes")]
-        IObservable<Lookup> GetVisaTypes([Header("language")] string lang);
-
-        [Post("/api/v1/requests/GetMyTasks")]
-        IObservable<SearchResults> GetMyTasks([Body]SearchRequest searchRequest, [Header("language")] string lang);
-
-        [Post("/api/v1/requests/GetApprovedVDs")]
-        IObservable<SearchResults> GetApprovedVDs([Body]SearchRequest searchRequest, [Header("language")] string lang);
-
-        [Post("/api/v1/requests/searchVds")]
-        IObservable<SearchResults> SearchVds([Body]SearchRequest searchRequest, [Header("language")] string lang);
-
-        [Post("/api/v1/requests/FillEnrollmentData")]
-        IObservable<EnrollementInfoRes> FillEnrollmentData([Body]EnrollementInfoRequest request, [Header("language")] string lang);
-
-        [Post("/api/v1/VistingDoctors/UpdateVisitingDoctorsDecision")]
-        IObservable<DoctorsDecistionResponse> UpdateVDStatus([Body]DecisionRequest decisionRequest, [Header("language")] string lang);
 
         /// <summary>
-        /// The evaluation id is sent as a query string parameter on a GET.
+        /// The token endpoint takes a form-encoded body, so the dictionary is serialised as
+        /// key=value pairs instead of JSON.
         /// </summary>
-        [Get("/api/v1/PeriodicEvaluation/GetPeriodicEvaluation")]
-        IObservable<SinglePeriodicEvaluation> GetPeriodicEvaluationInfo([Query]string evaluationId, [Header("language")] string lang);
+        [Headers("Content-Type:application/x-www-form-urlencoded")]
+        [Post("/Token")]
+        IObservable<LoginResponseEntity> Login(
+              [Body(BodySerializationMethod.UrlEncoded)] Dictionary<string, string> data,
+              [Header("Accept-Language")] string lang,
+              [Header("login_type")] string loginType);
 
-        [Post("/api/v1/PeriodicEvaluation/SavePeriodicEvaluation")]
-        IObservable<PeriodicEvaluationSaveResult> SavePeriodicEvaluation([Body]PeriodicEvaluationAnswers answers, [Header("language")] string lang);
 
-        [Post("/api/v1/FinalEvaluation/SaveFinalEvaluation")]
-        IObservable<FinalEvaluationResponse> SaveFinalEvaluation([Body]FinalEvaluationRequest answers, [Header("language")] string lang);
-
-        [Post("/api/v1/FacilityEvaluation/Save")]
-        IObservable<FacilityEvaluationRes> SaveFacilityEvaluation([Body]FacilityEvaluationReq request, [Header("language")] string lang);
-
-        [Get("/api/v1/requests/GetTaskInfo")]
-        IObservable<SingleVDRequestInfo> GetVDRequestDetails([Query]string requestId, [Header("language")] string lang);
-
-        [Get("/api/v1/users/CurrentUserInfo")]
-        IObservable<UserInfo> CurrentUserInfo([Header("language")] string lang);
-
-        [Post("/api/v1/users/RegisterToken")]
-        IObservable<RegisterTokenResponse> RegisterFireBaseToken([Body]RegisterTokenRequest request, [Header("language")] string lang);
 
         /// <summary>
-        /// Parameter order differs from the other methods: language header first, then body.
+        /// Every lookup and request call passes the UI language in Accept-Language, so returned
+        /// text follows the chosen locale.
         /// </summary>
-        [Post("/api/v1/Auth/SendVerificationCode")]
-        IObservable<SendVerificationCodeRes> SendVerificationCode([Header("language")] string lang, [Body] SendVerificationCodeReq codeReq);
+        [Get("/Api/Lookups/GetSpecialities")]
+        IObservable<Lookup> GetSpecialities([Header("Accept-Language")] string lang);
+
+
+        [Get("/Api/Lookups/GetStatus")]
+        IObservable<Lookup> GetStatus([Header("Accept-Language")] string lang);
+
+
+        [Get("/Api/Lookups/GetVisaTypes")]
+        IObservable<Lookup> GetVisaTypes([Header("Accept-Language")] string lang);
+
+        [Post("/Api/VisitorPractitionerRequest/RequestPending")]
+        IObservable<SearchResults> GetMyTasks(SearchRequest searchRequest, [Header("Accept-Language")] string lang);
+
+        /// <summary>
+        /// GetApprovedVDs and SearchVds post to the same Search endpoint; only the SearchRequest
+        /// contents tell them apart.
+        /// </summary>
+        [Post("/Api/VisitorPractitionerRequest/Search")]
+        IObservable<SearchResults> GetApprovedVDs(SearchRequest searchRequest, [Header("Accept-Language")] string lang);
+
+        [Post("/Api/VisitorPractitionerRequest/Search")]
+        IObservable<SearchResults> SearchVds(SearchRequest searchRequest, [Header("Accept-Language")] string lang);
+
+        [Post("/Api/VisitorPractitionerRequest/EnrollmentInfo")]
+        IObservable<EnrollementInfoRes> FillEnrollmentData(EnrollementInfoRequest request, [Header("Accept-Language")] string lang);
+
+
+        [Post("/Api/VisitorPractitionerRequest/Decision")]
+        IObservable<DoctorsDecistionResponse> UpdateVDStatus(DecisionRequest decisionRequest, [Header("Accept-Language")] string lang);
+
+        /// <summary>
+        /// The id placeholder in the route is filled from evaluationId through AliasAs, so renaming
+        /// the parameter keeps the URL intact.
+        /// </summary>
+        [Get("/Api/VisitorPractitionerRequest/PeriodicEvaluation/{id}")]
+        IObservable<SinglePeriodicEvaluation> GetPeriodicEvaluationInfo([AliasAs("id")] string evaluationId, [Header("Accept-Language")] string lang);
+
+        [Post("/Api/VisitorPractitionerRequest/PeriodicEvaluation")]
+        IObservable<PeriodicEvaluationSaveResult> SavePeriodicEvaluation(PeriodicEvaluationAnswers answers, [Header("Accept-Language")] string lang);
+
+        [Post("/Api/VisitorPractitionerRequest/FinalEvaluation")]
+        IObservable<FinalEvaluationResponse> SaveFinalEvaluation(FinalEvaluationRequest answers, [Header("Accept-Language")] string lang);
+
+        [Post("/Api/VisitorPractitionerRequest/FacilityEvaluation")]
+        IObservable<FacilityEvaluationRes> SaveFacilityEvaluation(FacilityEvaluationReq request, [Header("Accept-Language")] string lang);
+
+        /// <summary>
+        /// The requestId value fills the id route segment through AliasAs.
+        /// </summary>
+        [Get("/Api/VisitorPractitionerRequest/RequestDetails/{id}")]
+        IObservable<SingleVDRequestInfo> GetVDRequestDetails([AliasAs("id")] string requestId, [Header("Accept-Language")] string lang);
+
+
+        [Get("/Api/VisitorPractitionerRequest/CurrentUserInfo")]
+        IObservable<UserInfo> CurrentUserInfo([Header("Accept-Language")] string lang);
+
+        [Post("/Api/VisitorPractitionerRequest/RegisterFireBaseToken")]
+        IObservable<RegisterTokenResponse> RegisterFireBaseToken(RegisterTokenRequest request, [Header("Accept-Language")] string lang);
+
+        /// <summary>
+        /// Here the language header comes before the body, unlike the other calls; Refit binds by
+        /// attribute, not position.
+        /// </summary>
+        [Post("/Api/VisitorPractitionerRequest/SendVerificationCode")]
+        IObservable<SendVerificationCodeRes> SendVerificationCode([Header("Accept-Language")] string lang, SendVerificationCodeReq codeReq);
+
+
     }
+
 }

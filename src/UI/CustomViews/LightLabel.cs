@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace VistingDoctor.UI.CustomViews
+{
+    public class LightLabel : Label
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace VistingDoctor.UI.Views
+{
+    public partial class LoginPage : BaseContentPage
+    {
+        public LoginPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace VistingDoctor.UI.Views
+{
+    public partial class SearchVD : BaseContentPage
+    {
+        public SearchVD()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace VistingDoctor.UI.Views
+{
+    public partial class VDDetailsPage : BaseContentPage
+    {
+        public VDDetailsPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
