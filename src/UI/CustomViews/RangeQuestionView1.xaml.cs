@@ -15,8 +15,7 @@ namespace VistingDoctor.UI.CustomViews
             View.FlowDirection = Resx.Language.GetFlowDirection();
         }
         /// <summary>
-        /// Empty text marks the answer with "-1" first; the final assignment below then replaces it
-        /// with an empty string, so an empty cell ends with FianlValue "".
+        /// Empty text marks the answer with "-1", which the evaluation reads as not entered.
         /// </summary>
         public void Handle_TextChanged(object sender, Xamarin.Forms.TextChangedEventArgs arg)
         {
@@ -36,7 +35,7 @@ namespace VistingDoctor.UI.CustomViews
             // Writing Text raises TextChanged again; the second pass finds no minus or decimal
             // point, so it settles.
             boxEntry.Text = Utils.CleanStringFromDecimalPoints(enteredText);
-            boxEntry.FianlValue = string.IsNullOrEmpty(enteredText) ? "" : (Utils.ConvertArabicIntegerToEnglish(boxEntry.Text)).ToString();
+            boxEntry.FianlValue = string.IsNullOrEmpty(enteredText) ? "-1" : (Utils.ConvertArabicIntegerToEnglish(boxEntry.Text)).ToString();
         }
 
     }

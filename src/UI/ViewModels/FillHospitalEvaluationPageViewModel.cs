@@ -310,9 +310,8 @@ namespace VistingDoctor.UI.ViewModels
             MedicalTeamEdistsError = !MedicalTeamExistsSelected;
 
 
-            // PoliciesError, MedicalServicesError and NoteError are computed or declared but do
-            // not block saving here; Note is optional.
-            if (ArragmentError || EqupmentError || (EqupmentError && MedicalServicesError) || MedicalTeamError|| PerformanceError || VisitError || TechnicalError || MedicalTeamEdistsError)
+            // Every required answer blocks saving; Note is optional.
+            if (ArragmentError || EqupmentError || PoliciesError || MedicalServicesError || MedicalTeamError|| PerformanceError || VisitError || TechnicalError || MedicalTeamEdistsError)
             {
                 ShowToast(AppResources.answe_all);
                 return false;

@@ -1,4 +1,5 @@
 using System;
+using System.Reactive.Linq;
 using Prism.Commands;
 using Prism.Navigation;
 using VistingDoctor.Data;
@@ -118,7 +119,6 @@ namespace VistingDoctor.UI.ViewModels
 
         protected override void SignIn()
         {
-            ShowLoadingDialog();
             // The ID number acts as the username and the code as the password, with login type
             // "2".
             subscription = dataStoreFactory.Login(iqamaNumber, ActivationCodeFinalValue, 2.ToString())
