@@ -1,0 +1,174 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Reactive.Linq;
+using Host;
+using Prism.Navigation;
+using Refit;
+using VistingDoctor.Data.Cache;
+using VistingDoctor.Data.DataSources.Implementations;
+using VistingDoctor.Data.Entities;
+using VistingDoctor.Data.Repository.DataSources;
+using VistingDoctor.Domain.Schedulers;
+using VistingDoctor.UI.CustomViews;
+using VistingDoctor.UI.Resx;
+using VistingDoctor.UI.ViewModels;
+using Xunit;
+
+namespace VistingDoctor.Tests
+{
+    /// <summary>
+    /// The rules the jobs rest on, run on the phone stand-in's platform.
+    /// </summary>
+    public class RulesOfTheJobsTests : PhoneTest
+    {
+        static ApiException Api(HttpStatusCode status, string body) => ApiException.Create(
+            new HttpRequestMessage(HttpMethod.Post, "http://127.0.0.1/"), HttpMethod.Post,
+            new HttpResponseMessage(status) { Content = new StringContent(body) }, new RefitSettings()).GetAwaiter().GetResult();
+
+        [Fact]
+        public void State_flags_exclude_each_other_as_the_setters_say()
+        {
+            var vm = new BaseVDViewModel();
+            vm.Error = true;
+            vm.AuthRequired = true;
+            vm.ShowRetry = true;
+            Assert.True(vm.Error && vm.ShowRetry);
+            Assert.False(vm.AuthRequired);
+
+            vm.Loading = true;
+            Assert.False(vm.Error || vm.ShowRetry || vm.AuthRequired);
+            vm.Success = true;
+            Assert.False(vm.Loading);
+        }
+
+        [Fact]
+        public void Failures_pick_their_message_and_actions()
+        {
+            var vm = new BaseVDViewModel();
+            vm.HandleFilure(Api(HttpStatusCode.BadRequest, "{\"error\":\"invalid_grant\"}"), 0, false, false);
+            Assert.Equal(AppResources.username_not_correct, vm.ErrorMessage);
+            Assert.True(Toasted(AppResources.username_not_correct));
+
+            vm.HandleFilure(Api(HttpStatusCode.BadRequest, "{\"error\":\"not_registered_practitioner\"}"));
+            Assert.Equal(AppResources.user_not_registered, vm.ErrorMessage);
+            Assert.True(vm.Error);
+
+            vm.HandleFilure(Api(HttpStatusCode.ServiceUnavailable, ""), 0, true, false);
+            Assert.Equal(AppResources.service_navailable, vm.ErrorMessage);
+            Assert.Equal(AppResources.login, Phone.Toasts.Last().ActionText);
+
+            vm.HandleFilure(new InvalidOperationException("boom"));
+            Assert.Equal(AppResources.unknown_error, vm.ErrorMessage);
+            Assert.True(vm.ShowRetry);
+        }
+
+        [Fact]
+        public void A_range_error_clears_only_when_the_range_becomes_valid()
+        {
+            var question = new EvaluationQuestion { HasError = true };
+            question.RangeTo = 10;
+            question.RangeFrom = 12;
+            Assert.True(question.HasError);
+            question.RangeFrom = 3;
+            Assert.False(question.HasError);
+
+            question.HasError = true;
+            question.SelctedAnswerID = "11";
+            Assert.False(question.HasError);
+        }
+
+        [Fact]
+        public void An_emptied_range_box_reads_as_not_entered()
+        {
+            var question = new EvaluationQuestion { IsRangeQuestion = true };
+            Phone.Invoke(() =>
+            {
+                var cell = new RangeQuestionView1 { BindingContext = question };
+                var from = ((Xamarin.Forms.Grid)cell.View).Children.OfType<BoxEntry>().First();
+                from.Text = "٥";
+                Assert.Equal(5, question.RangeFromFianl);
+                from.Text = "";
+            });
+            Assert.Equal(-1, question.RangeFromFianl);
+        }
+
+        [Fact]
+        public void Clearing_login_info_keeps_the_name_and_logging_out_clears_all()
+        {
+            var cache = new LocalCache();
+            LocalCache.UserLogged(new LoginResponseEntity { access_token = "token", userName = "admin" });
+            cache.SaveUserInfo("{}");
+            Assert.True(LocalCache.IsUserLogged());
+
+            cache.ClearLoginInfo();
+            Assert.False(LocalCache.IsUserLogged());
+            Assert.Equal("", LocalCache.GetUserToken());
+            Assert.Equal("admin", cache.GetUserName());
+            Assert.Equal("{}", cache.GetUserInfo());
+
+            LocalCache.UserLoggedOut();
+            Assert.Null(cache.GetUserInfo());
+            Assert.Equal("", cache.GetUserName());
+        }
+
+        [Fact]
+        public void User_info_is_fetched_once_then_served_from_the_cache()
+        {
+            var cache = new LocalCache();
+            var factory = new VDDataStoreFactory(new CloudVDDataStore(new CloudAPI()), cache);
+            factory.SaveLoginInfo(factory.Login("admin", "Admin@123", "1").Wait());
+
+            Assert.Equal("admin", factory.GetUserInfo().Wait().value.userName);
+            Phone.WaitUntil(() => cache.GetUserInfo() != null);
+            var name = store.FindUser("admin").FullNameEn;
+            store.FindUser("admin").FullNameEn = "Renamed";
+
+            Assert.Equal(name, factory.GetUserInfo().Wait().value.fullNameEn);
+        }
+
+        [Fact]
+        public void Enrollment_of_an_external_practitioner_needs_visa_entries_and_a_later_end()
+        {
+            var vm = new FillEnrollmentDataPageViewModel(null, new SchedulerFacade(), null);
+            vm.OnNavigatedTo(new NavigationParameters
+            {
+                { FillEnrollmentDataPageViewModel.DOCTOR_ID, "vpr-1014" },
+                { FillEnrollmentDataPageViewModel.PRACTITIONER_TYPE, 3 }
+            });
+            vm.Date1SelectedCommand.Execute(new DateTime(2027, 1, 10));
+            vm.Date2SelectedCommand.Execute(new DateTime(2027, 1, 10));
+            vm.SalaryFianl = "9000";
+
+            vm.SubmitCommand.Execute();
+
+            Assert.True(vm.IsExtrenalPractitioner);
+            Assert.Equal(AppResources.contract_start_before_end, vm.ContractEndErrorMsg);
+            Assert.True(vm.VisaStartHasError && vm.VisaEndHasError && vm.ReentriesCountHasError);
+            Assert.False(vm.SalaryHasError);
+            Assert.True(Toasted(AppResources.fill_all_fields));
+        }
+
+        [Fact]
+        public void Periodic_answers_are_checked_per_question_kind()
+        {
+            var vm = new FillPeriodicEvaluationPageViewModel(null, new SchedulerFacade(), null);
+            var choice = new EvaluationQuestion { IsMultiSelectQuestion = true, questionAnswerDto = new() };
+            var none = new EvaluationQuestion { IsRangeQuestion = true, RangeFromFianl = -1, RangeToFianl = -1 };
+            var noTo = new EvaluationQuestion { IsRangeQuestion = true, RangeFromFianl = 5, RangeToFianl = -1 };
+            var reversed = new EvaluationQuestion { IsRangeQuestion = true, RangeFromFianl = 8, RangeToFianl = 3 };
+            var valid = new EvaluationQuestion { IsRangeQuestion = true, RangeFromFianl = 0, RangeToFianl = 3 };
+            foreach (var q in new[] { choice, none, noTo, reversed, valid }) vm.Items.Add(q);
+
+            vm.SaveEvaluationCommad.Execute();
+
+            Assert.Equal(AppResources.answer_question, choice.ErrorMessage);
+            Assert.Equal(AppResources.answer_question, none.ErrorMessage);
+            Assert.Equal(AppResources.to_required, noTo.ErrorMessage);
+            Assert.Equal(AppResources.max_less_min, reversed.ErrorMessage);
+            Assert.False(valid.HasError);
+            Assert.True(Toasted(AppResources.answe_all));
+        }
+    }
+}

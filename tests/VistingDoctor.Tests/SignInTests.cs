@@ -1,0 +1,73 @@
+using System.Linq;
+using Host;
+using VistingDoctor.UI.Resx;
+using VistingDoctor.UI.ViewModels;
+using Xunit;
+
+namespace VistingDoctor.Tests
+{
+    public class SignInTests : PhoneTest
+    {
+        [Fact]
+        public void Start_opens_login_without_a_session_and_home_with_one()
+        {
+            ViewModel<LoginPageViewModel>();
+            SignIn("admin", "Admin@123");
+
+            Phone.Start(url);
+
+            ViewModel<HomePageViewModel>();
+        }
+
+        [Fact]
+        public void Staff_sign_in_shows_name_role_and_task_count()
+        {
+            Phone.Tap("Sign in");
+            Assert.True(Toasted(AppResources.enter_username));
+            Assert.IsType<LoginPageViewModel>(Phone.CurrentPage.BindingContext);
+
+            SignIn("dept.coordinator", "Dept@123");
+
+            var home = ViewModel<HomePageViewModel>();
+            Phone.WaitUntil(() => home.MyTasksCount != null);
+            var user = store.FindUser("dept.coordinator");
+            Assert.Equal(user.FullNameEn, home.UserName);
+            Assert.Equal(AppResources.dept_coordinator, home.UserRoleName);
+            Assert.Equal("12", home.MyTasksCount);
+            Assert.True(Shows(user.FullNameEn) && Shows(AppResources.dept_coordinator) && Shows("12"));
+        }
+
+        [Fact]
+        public void External_practitioner_signs_in_with_user_name_and_password()
+        {
+            Phone.Tap("Doctor");
+            Phone.Pick("Registered practitioner?", 1);
+            SignIn("ext.doctor", "Ext@12345");
+
+            Assert.Equal("John Smith", ViewModel<HomePageViewModel>().UserName);
+            // The device token reached the server with the sign-in.
+            Assert.NotNull(store.FindUser("ext.doctor").DeviceToken);
+        }
+
+        [Fact]
+        public void Registered_practitioner_signs_in_with_the_texted_code()
+        {
+            Phone.Tap("Doctor");
+            Phone.Type("Mobile number", "0521234567");
+            Phone.Type("Identity number", "1012345678");
+            Phone.Tap("Sign in");
+            Assert.True(Toasted(AppResources.enter_valid_mobile_no));
+
+            Phone.Type("Mobile number", "٠٥٥١٢٣٤٥٦٧");
+            Phone.Tap("Sign in");
+            ViewModel<LoginVerificationCodePageViewModel>();
+            var code = store.SentCodes["1012345678"];
+            Phone.Type("Verification code", code);
+            Phone.Tap("Sign in");
+
+            ViewModel<HomePageViewModel>();
+            Phone.Settle();
+            Assert.Equal(0, Phone.OpenProgressDialogs);
+        }
+    }
+}
