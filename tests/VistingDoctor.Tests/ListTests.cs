@@ -1,0 +1,101 @@
+using System.Linq;
+using Host;
+using VisitingDoctors.Server;
+using VistingDoctor.UI.Resx;
+using VistingDoctor.UI.ViewModels;
+using Xunit;
+
+namespace VistingDoctor.Tests
+{
+    public class ListTests : PhoneTest
+    {
+        static int ListNumber() => Phone.Items().First(i => i.Kind == "list").Number;
+
+        [Fact]
+        public void My_tasks_page_by_ten_load_more_refresh_and_open_details()
+        {
+            SignIn("dept.coordinator", "Dept@123");
+            Phone.Tap(AppResources.my_tasks);
+            var list = ViewModel<VDSearchResultsViewModel>();
+            Phone.WaitUntil(() => list.VDItems.Count == 10 && list.HasMorePages);
+
+            Phone.Tap(AppResources.load_more);
+            Phone.WaitUntil(() => list.VDItems.Count == 12);
+            Assert.False(list.HasMorePages);
+
+            Phone.Pull(ListNumber());
+            Phone.WaitUntil(() => list.VDItems.Count == 10 && !list.IsRefreshing);
+
+            var first = list.VDItems[0];
+            Phone.Tap(first.fullName);
+            Assert.Equal(first.id, ViewModel<VDDetailsPageViewModel>().VDInfo.id);
+        }
+
+        [Fact]
+        public void Approved_requests_list_holds_approved_and_later_requests()
+        {
+            SignIn("facility.coordinator", "Facility@123");
+            Phone.Tap(AppResources.approved_requests);
+            var list = ViewModel<VDSearchResultsViewModel>();
+            Phone.WaitUntil(() => list.Success);
+            while (list.HasMorePages)
+            {
+                var count = list.VDItems.Count;
+                Phone.Tap(AppResources.load_more);
+                Phone.WaitUntil(() => list.VDItems.Count > count);
+            }
+
+            Assert.Equal(AppResources.approved_work_list, Phone.CurrentPage.Title);
+            var approved = store.Requests.Where(r => r.Status != Status.New && r.Status != Status.Rejected).Select(r => r.Id);
+            Assert.Equal(approved.OrderBy(i => i), list.VDItems.Select(i => i.id).OrderBy(i => i));
+        }
+
+        [Fact]
+        public void Search_filters_start_with_all_and_a_specialty_narrows_the_results()
+        {
+            SignIn("admin", "Admin@123");
+            Phone.Tap(AppResources.search);
+            var search = ViewModel<SearchVDViewModel>();
+            Phone.WaitUntil(() => search.Success);
+            Assert.Equal(AppResources.all, search.SpecilizationItems[0].text);
+            Assert.Equal(AppResources.all, search.StausItems[0].text);
+
+            var specialty = search.SpecilizationItems.ToList().FindIndex(i => i.value == "1");
+            Phone.Pick(AppResources.specialty, specialty);
+            Phone.Tap(AppResources.search);
+
+            var list = ViewModel<VDSearchResultsViewModel>();
+            Phone.WaitUntil(() => list.Success || list.NoContent);
+            var expected = store.Requests.Where(r => r.Status == Status.Enrolled && r.SpecialtyId == "1").Select(r => r.Id);
+            Assert.Equal(expected.OrderBy(i => i), list.VDItems.Select(i => i.id).OrderBy(i => i));
+            Assert.True(store.Requests.Count(r => r.Status == Status.Enrolled) > expected.Count());
+        }
+
+        [Fact]
+        public void Details_accept_a_new_request_and_reject_needs_notes()
+        {
+            SignIn("admin", "Admin@123");
+            Phone.Notify("vpr-1002");
+            var details = ViewModel<VDDetailsPageViewModel>();
+            Phone.WaitUntil(() => details.ShowAcceptReject);
+            Phone.Tap(AppResources.reject);
+            Assert.True(details.NotesError);
+            Assert.True(Toasted(AppResources.fill_notes));
+            Assert.Equal(Status.New, store.FindRequest("vpr-1002").Status);
+
+            Phone.Type(AppResources.notes, "Missing papers");
+            Phone.Tap(AppResources.reject);
+            ViewModel<HomePageViewModel>();
+            Assert.Equal(Status.Rejected, store.FindRequest("vpr-1002").Status);
+            Assert.Equal("Missing papers", store.FindRequest("vpr-1002").AdopterComments);
+
+            Phone.Notify("vpr-1001");
+            details = ViewModel<VDDetailsPageViewModel>();
+            Phone.WaitUntil(() => details.VDInfo.fullName != null);
+            Phone.Tap(AppResources.accept);
+
+            ViewModel<HomePageViewModel>();
+            Assert.Equal(Status.Approved, store.FindRequest("vpr-1001").Status);
+        }
+    }
+}
