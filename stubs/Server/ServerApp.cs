@@ -557,15 +557,23 @@ public static class ServerApp
     // ---- reports ----
 
     /// <summary>The page the app opens in a web view: request counts by status.</summary>
-    static IResult MobileReports(string lang, Store store)
+    /// <summary>Request counts by status; each status links to a page listing its request numbers.</summary>
+    static IResult MobileReports(string lang, string status, Store store)
     {
         bool ar = lang?.StartsWith("ar", StringComparison.OrdinalIgnoreCase) == true;
         var rows = new StringBuilder();
         lock (store)
         {
-            foreach (var s in store.Statuses)
-                rows.Append($"<tr><td>{WebUtility.HtmlEncode(s.In(ar))}</td><td>{store.Requests.Count(r => r.Status == s.Name)}</td></tr>");
-            rows.Append($"<tr><th>{(ar ? "الإجمالي" : "Total")}</th><th>{store.Requests.Count}</th></tr>");
+            var shown = store.Statuses.FirstOrDefault(s => s.Value == status);
+            if (shown != null)
+                foreach (var r in store.Requests.Where(r => r.Status == shown.Name))
+                    rows.Append($"<tr><td>{WebUtility.HtmlEncode(shown.In(ar))}</td><td>{r.Number}</td></tr>");
+            else
+            {
+                foreach (var s in store.Statuses)
+                    rows.Append($"<tr><td><a href=\"MobileReports?lang={WebUtility.UrlEncode(lang)}&amp;status={s.Value}\">{WebUtility.HtmlEncode(s.In(ar))}</a></td><td>{store.Requests.Count(r => r.Status == s.Name)}</td></tr>");
+                rows.Append($"<tr><th>{(ar ? "الإجمالي" : "Total")}</th><th>{store.Requests.Count}</th></tr>");
+            }
         }
         string title = ar ? "تقرير طلبات الأطباء الزائرين" : "Visiting doctors requests report";
         string html = $"<!DOCTYPE html><html dir=\"{(ar ? "rtl" : "ltr")}\"><head><meta charset=\"utf-8\"><title>{title}</title>"
