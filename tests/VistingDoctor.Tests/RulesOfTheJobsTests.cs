@@ -90,6 +90,7 @@ namespace VistingDoctor.Tests
                 from.Text = "٥";
                 Assert.Equal(5, question.RangeFromFianl);
                 from.Text = "";
+                Assert.Equal("-1", from.FianlValue);
             });
             Assert.Equal(-1, question.RangeFromFianl);
         }
