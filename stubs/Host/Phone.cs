@@ -183,7 +183,7 @@ namespace Host
             switch (item.Element)
             {
                 case Button button: button.SendClicked(); break;
-                case ListView list: list.NotifyRowTapped(item.Index, (Cell)item.Detail); break;
+                case ListView list when item.Kind == "item": list.NotifyRowTapped(item.Index, (Cell)item.Detail); break;
                 case ToolbarItem toolbarItem: ((IMenuItemController)toolbarItem).Activate(); break;
                 case Xam.Plugin.WebView.Abstractions.FormsWebView web: web.Source = (string)item.Detail; break;
                 case Switch toggle: toggle.IsToggled = !toggle.IsToggled; break;
