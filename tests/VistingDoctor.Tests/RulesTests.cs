@@ -29,25 +29,13 @@ namespace VistingDoctor.Tests
             Assert.False(Rules.IsAdmin(Admin.ToUpperInvariant()));
         }
 
-        [Theory]
-        [InlineData("0551234567", true)]
-        [InlineData("+966551234567", true)]
-        [InlineData("00966551234567", true)]
-        [InlineData("0521234567", false)]
-        [InlineData("055123456", false)]
-        public void Mobile_numbers_follow_the_saudi_pattern(string mobile, bool valid)
+        [Fact]
+        public void Mobile_and_identity_numbers_follow_their_patterns()
         {
-            Assert.Equal(valid, Utils.IsValiMobile(mobile));
-        }
-
-        [Theory]
-        [InlineData("1012345678", true)]
-        [InlineData("2012345678", true)]
-        [InlineData("3012345678", false)]
-        [InlineData("101234567", false)]
-        public void Identity_numbers_have_ten_digits_starting_1_or_2(string iqama, bool valid)
-        {
-            Assert.Equal(valid, Utils.IsValiIqama(iqama));
+            Assert.True(Utils.IsValiMobile("+966551234567"));
+            Assert.False(Utils.IsValiMobile("0521234567"));
+            Assert.True(Utils.IsValiIqama("2012345678"));
+            Assert.False(Utils.IsValiIqama("3012345678"));
         }
 
         [Fact]

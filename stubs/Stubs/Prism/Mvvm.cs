@@ -39,13 +39,13 @@ namespace Prism.Commands
             this.canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        // What a command can do never changes here.
+        public event EventHandler CanExecuteChanged { add { } remove { } }
 
         public void Execute() => execute();
         public bool CanExecute() => canExecute?.Invoke() ?? true;
         void ICommand.Execute(object parameter) => Execute();
         bool ICommand.CanExecute(object parameter) => CanExecute();
-        public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
     }
 
     public class DelegateCommand<T> : ICommand
@@ -59,12 +59,12 @@ namespace Prism.Commands
             this.canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        // What a command can do never changes here.
+        public event EventHandler CanExecuteChanged { add { } remove { } }
 
         public void Execute(T parameter) => execute(parameter);
         public bool CanExecute(T parameter) => canExecute?.Invoke(parameter) ?? true;
         void ICommand.Execute(object parameter) => Execute((T)parameter);
         bool ICommand.CanExecute(object parameter) => CanExecute(parameter is T t ? t : default);
-        public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
     }
 }

@@ -13,7 +13,6 @@ namespace Prism.Navigation
     {
         void Add(string key, object value);
         bool ContainsKey(string key);
-        int Count { get; }
         T GetValue<T>(string key);
     }
 
@@ -27,8 +26,6 @@ namespace Prism.Navigation
         public void Add(string key, object value) => entries.Add(new KeyValuePair<string, object>(key, value));
 
         public bool ContainsKey(string key) => entries.Any(e => string.Equals(e.Key, key, StringComparison.Ordinal));
-
-        public int Count => entries.Count;
 
         /// <summary>
         /// A missing key gives default(T); a stored value of another type is converted, so an
