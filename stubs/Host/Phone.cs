@@ -177,7 +177,7 @@ namespace Host
         /// <summary>Types into the entry or editor whose placeholder contains the text.</summary>
         public static void Type(string placeholder, string text) => Type(Find(placeholder, "entry", "editor").Number, text);
 
-        /// <summary>Taps item N: button, list row, tappable view, toolbar item, link, switch or check box.</summary>
+        /// <summary>Taps item N: button, list row, tappable view, toolbar item, link or switch.</summary>
         public static void Tap(int number) => Act(number, item =>
         {
             switch (item.Element)
@@ -187,7 +187,6 @@ namespace Host
                 case ToolbarItem toolbarItem: ((IMenuItemController)toolbarItem).Activate(); break;
                 case Xam.Plugin.WebView.Abstractions.FormsWebView web: web.Source = (string)item.Detail; break;
                 case Switch toggle: toggle.IsToggled = !toggle.IsToggled; break;
-                case CheckBox check: check.IsChecked = !check.IsChecked; break;
                 case View view when item.Kind == "tap":
                     foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList()) tap.SendTapped(view);
                     break;

@@ -25,7 +25,7 @@ namespace Host
 
     public static partial class Phone
     {
-        static readonly string[] usable = { "entry", "editor", "picker", "date", "button", "switch", "check", "item", "tap", "toolbar", "link", "list", "refresh" };
+        static readonly string[] usable = { "entry", "editor", "picker", "date", "button", "switch", "item", "tap", "toolbar", "link", "list", "refresh" };
 
         /// <summary>What the screen shows, in order, with what can be used numbered from 1.</summary>
         public static IReadOnlyList<ScreenItem> Items() => Invoke(() =>
@@ -92,9 +92,6 @@ namespace Host
                     return;
                 case Switch toggle:
                     Add("switch", toggle.IsToggled ? "on" : "off");
-                    return;
-                case CheckBox check:
-                    Add("check", check.IsChecked ? "[x]" : "[ ]");
                     return;
                 case Image image:
                     if (image.Source != null) Add("image", SourceText(image.Source));
