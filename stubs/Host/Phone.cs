@@ -86,7 +86,9 @@ namespace Host
             DependencyService.RegisterSingleton<ISystemResourcesProvider>(new SystemResources());
             DependencyService.RegisterSingleton<IToast>(new PhoneToast());
             DependencyService.RegisterSingleton<ILocalize>(new PhoneLocalize());
+            // Under a test runner ReactiveUI keeps this per thread, so the loop's own thread is set too.
             RxApp.MainThreadScheduler = Loop.Scheduler;
+            Loop.Invoke(() => RxApp.MainThreadScheduler = Loop.Scheduler);
             UserDialogs.Instance = Dialogs = new ConsoleDialogs();
             // Requests in flight keep Settle waiting, as the spinner would keep a user waiting.
             httpListener = new ActivityListener
