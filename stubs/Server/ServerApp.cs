@@ -556,7 +556,6 @@ public static class ServerApp
 
     // ---- reports ----
 
-    /// <summary>The page the app opens in a web view: request counts by status.</summary>
     /// <summary>Request counts by status; each status links to a page listing its request numbers.</summary>
     static IResult MobileReports(string lang, string status, Store store)
     {
