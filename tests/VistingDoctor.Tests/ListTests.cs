@@ -97,5 +97,26 @@ namespace VistingDoctor.Tests
             ViewModel<HomePageViewModel>();
             Assert.Equal(Status.Approved, store.FindRequest("vpr-1001").Status);
         }
+
+        [Fact]
+        public void Details_retry_after_a_failed_reload_shows_the_request_without_error_or_loading()
+        {
+            SignIn("admin", "Admin@123");
+            Phone.Notify("vpr-1003");
+            var details = ViewModel<VDDetailsPageViewModel>();
+            Phone.WaitUntil(() => details.VDInfo.fullName != null);
+            var practitioner = store.PractitionerOf(store.FindRequest("vpr-1003"));
+            // Without its practitioner the server fails the reload with a 500.
+            store.Practitioners.Remove(practitioner);
+            Phone.Pull(Phone.Items().First(i => i.Kind == "refresh").Number);
+            Phone.WaitUntil(() => details.Error && details.ShowRetry);
+
+            store.Practitioners.Add(practitioner);
+            Phone.Tap(AppResources.retry);
+
+            Phone.WaitUntil(() => !details.IsBusy);
+            Assert.True(details.Success);
+            Assert.False(Shows(AppResources.unknown_error) || Shows(AppResources.loading));
+        }
     }
 }

@@ -299,7 +299,8 @@ namespace VistingDoctor.UI.ViewModels
         {
             IsBusy = true;
             // VDInfo.id must be set. On success the whole item is replaced with the server copy,
-            // and the visibility flags are worked out again.
+            // the error and loading states are cleared, and the visibility flags are worked out
+            // again.
             vdrepository
                 .GetVDRequestDetails(VDInfo.id)
                 .SubscribeOn(iSchedulerFacade.GetIOScheduler())
@@ -307,6 +308,7 @@ namespace VistingDoctor.UI.ViewModels
                 .Subscribe(x =>
                 {
                     IsBusy = false;
+                    Success = true;
                     VDInfo = x.value;
                     UpdateDisplay();
                 },
@@ -315,6 +317,12 @@ namespace VistingDoctor.UI.ViewModels
                     IsBusy = false;
                     HandleFilure(ex, 2);
                 });
+        }
+
+        public override void RetryRequest(int ReqCode = 0)
+        {
+            base.RetryRequest(ReqCode);
+            Referesh();
         }
 
     }
