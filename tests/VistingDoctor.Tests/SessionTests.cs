@@ -72,5 +72,23 @@ namespace VistingDoctor.Tests
             Phone.RunToastAction();
             ViewModel<LoginPageViewModel>();
         }
+
+        [Fact]
+        public void Another_user_signing_in_after_an_expired_session_sees_their_own_name_and_role()
+        {
+            SignIn("admin", "Admin@123");
+            store.Sessions.Clear();
+            Phone.Tap(AppResources.my_tasks);
+            var list = ViewModel<VDSearchResultsViewModel>();
+            Phone.WaitUntil(() => list.AuthRequired);
+            Phone.Tap(AppResources.login);
+            ViewModel<LoginPageViewModel>();
+
+            SignIn("dept.coordinator", "Dept@123");
+
+            var home = ViewModel<HomePageViewModel>();
+            Assert.Equal(store.FindUser("dept.coordinator").FullNameEn, home.UserName);
+            Assert.Equal(AppResources.dept_coordinator, home.UserRoleName);
+        }
     }
 }

@@ -107,11 +107,12 @@ namespace VistingDoctor.Data.Repository.DataSources
 
         /// <summary>
         /// Order matters: the token is written to settings first so AddToken picks up the new
-        /// value.
+        /// value. A previous user's cached info is dropped, so GetUserInfo fetches this user's.
         /// </summary>
         public void SaveLoginInfo(LoginResponseEntity login)
         {
             LocalCache.UserLogged(login);
+            localcache.SaveUserInfo(null);
             cloudStore.UserLogged();
         }
 
