@@ -13,10 +13,10 @@ namespace VistingDoctor.Data
         public static string ObjectToJosn(this object o)
         {
             // Writing uses DataContractJsonSerializer, so data contract attributes decide the
-            // output.
+            // output. Dictionaries are written as plain JSON objects, the form Json.NET reads back.
             MemoryStream stream = new MemoryStream();
 
-            DataContractJsonSerializer ser = new DataContractJsonSerializer(o.GetType());
+            DataContractJsonSerializer ser = new DataContractJsonSerializer(o.GetType(), new DataContractJsonSerializerSettings { UseSimpleDictionaryFormat = true });
             ser.WriteObject(stream, o);
 
             // Rewind first, or ReadToEnd starts at the end and returns an empty string.

@@ -1,4 +1,5 @@
 using VistingDoctor.Data;
+using VistingDoctor.Data.Entities;
 using VistingDoctor.UI;
 using VistingDoctor.UI.Resx;
 using Xunit;
@@ -36,6 +37,15 @@ namespace VistingDoctor.Tests
             Assert.False(Utils.IsValiMobile("0521234567"));
             Assert.True(Utils.IsValiIqama("2012345678"));
             Assert.False(Utils.IsValiIqama("3012345678"));
+        }
+
+        [Fact]
+        public void Json_written_for_the_cache_reads_back_with_its_dictionaries()
+        {
+            var item = new VisitingDoctorItem { id = "vpr-1019", periodicEvaluations = new() { ["pe-1019-1"] = "1" } };
+            var read = item.ObjectToJosn().JosnToObject<VisitingDoctorItem>();
+            Assert.Equal("vpr-1019", read.id);
+            Assert.Equal("1", read.periodicEvaluations["pe-1019-1"]);
         }
 
         [Fact]
