@@ -1,5 +1,8 @@
 using System.Linq;
+using System.Threading.Tasks;
 using Host;
+using Microsoft.AspNetCore.Builder;
+using VisitingDoctors.Server;
 using VistingDoctor.UI.Resx;
 using VistingDoctor.UI.ViewModels;
 using Xunit;
@@ -42,11 +45,36 @@ namespace VistingDoctor.Tests
         {
             Phone.Tap("Doctor");
             Phone.Pick("Registered practitioner?", 1);
+            // Back on the doctor tab, the type still follows the picker.
+            Phone.Tap("Employee");
+            Phone.Tap("Doctor");
             SignIn("ext.doctor", "Ext@12345");
 
             Assert.Equal("John Smith", ViewModel<HomePageViewModel>().UserName);
             // The device token reached the server with the sign-in.
             Assert.NotNull(store.FindUser("ext.doctor").DeviceToken);
+        }
+
+        [Fact]
+        public void Sign_in_opens_home_when_registering_the_device_token_fails()
+        {
+            var refusing = ServerApp.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            refusing.Use((c, next) =>
+            {
+                if (!c.Request.Path.Value.EndsWith("/RegisterFireBaseToken")) return next(c);
+                c.Response.StatusCode = 500;
+                return Task.CompletedTask;
+            });
+            refusing.StartAsync().GetAwaiter().GetResult();
+            try
+            {
+                Phone.Start(refusing.Urls.First(), clearSettings: true);
+                SignIn("admin", "Admin@123");
+            }
+            finally
+            {
+                refusing.StopAsync().GetAwaiter().GetResult();
+            }
         }
 
         [Fact]

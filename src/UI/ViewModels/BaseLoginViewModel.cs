@@ -87,15 +87,16 @@ namespace VistingDoctor.UI.ViewModels
         protected IObservable<RegisterTokenResponse> RegsiterToken()
         {
             var token = CrossFirebasePushNotification.Current.Token;
-            // With no push token, a local failed response marked isOwnReponse stands in, so login
-            // still completes.
+            // With no push token, or when registering it fails, a local failed response marked
+            // isOwnReponse stands in, so login still completes.
             if (string.IsNullOrEmpty(token))
             {
                 return Observable.Return(new RegisterTokenResponse() { success = false, isOwnReponse = true });
             }
             else
             {
-                return dataStoreFactory.RegisterFireBaseToken(new RegisterTokenRequest() { Token = token });
+                return dataStoreFactory.RegisterFireBaseToken(new RegisterTokenRequest() { Token = token })
+                    .Catch(Observable.Return(new RegisterTokenResponse() { success = false, isOwnReponse = true }));
             }
         }
 

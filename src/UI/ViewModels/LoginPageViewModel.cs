@@ -252,9 +252,8 @@ namespace VistingDoctor.UI.ViewModels
             EmployeeButtonTextColor = LIGHT_GREEN;
             IsDoctor = true;
             IsEmployee = false;
-            // Moving from employee (1) to the doctor tab starts as a registered doctor (2). A
-            // doctor type that is already set (2 or 3) is kept.
-            userType = userType == 1 ? 2 : userType;
+            // The doctor tab takes the type its picker shows: registered (2) or external (3).
+            userType = items[DcoctorTypeSelectedIndex].Id;
         }
 
         void EmployeeClicked()
