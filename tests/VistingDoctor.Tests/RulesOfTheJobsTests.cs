@@ -57,7 +57,11 @@ namespace VistingDoctor.Tests
 
             vm.HandleFilure(Api(HttpStatusCode.ServiceUnavailable, ""), 0, true, false);
             Assert.Equal(AppResources.service_navailable, vm.ErrorMessage);
-            Assert.Equal(AppResources.login, Phone.Toasts.Last().ActionText);
+            Assert.Equal(AppResources.retry, Phone.Toasts.Last().ActionText);
+
+            vm.HandleFilure(new HttpRequestException("refused", new System.Net.Sockets.SocketException()), 0, false, false);
+            Assert.Equal(AppResources.no_connection, vm.ErrorMessage);
+            Assert.Equal(AppResources.no_connection, Phone.Toasts.Last().Text);
 
             vm.HandleFilure(new InvalidOperationException("boom"));
             Assert.Equal(AppResources.unknown_error, vm.ErrorMessage);
@@ -152,6 +156,19 @@ namespace VistingDoctor.Tests
         }
 
         [Fact]
+        public void A_radio_button_given_a_new_command_runs_it_once_a_tap()
+        {
+            int first = 0, second = 0;
+            Phone.Invoke(() =>
+            {
+                var radio = new RadioButton { ClickedCommand = new Xamarin.Forms.Command(() => first++) };
+                radio.ClickedCommand = new Xamarin.Forms.Command(() => second++);
+                foreach (var tap in radio.Content.GestureRecognizers.OfType<Xamarin.Forms.TapGestureRecognizer>().ToList()) tap.SendTapped(radio.Content);
+            });
+            Assert.Equal((0, 1), (first, second));
+        }
+
+        [Fact]
         public void Periodic_answers_are_checked_per_question_kind()
         {
             var vm = new FillPeriodicEvaluationPageViewModel(null, new SchedulerFacade(), null);
@@ -170,6 +187,10 @@ namespace VistingDoctor.Tests
             Assert.Equal(AppResources.max_less_min, reversed.ErrorMessage);
             Assert.False(valid.HasError);
             Assert.True(Toasted(AppResources.answe_all));
+
+            // Save before anything loaded has nothing to send.
+            new FillPeriodicEvaluationPageViewModel(null, new SchedulerFacade(), null).SaveEvaluationCommad.Execute();
+            Assert.Equal(2, Phone.Toasts.Count(t => t.Text == AppResources.answe_all));
         }
     }
 }

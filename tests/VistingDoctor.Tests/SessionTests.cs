@@ -48,6 +48,10 @@ namespace VistingDoctor.Tests
             Phone.WaitUntil(() => details.VDInfo.fullName != null);
             Assert.Equal("vpr-1019", details.VDInfo.id);
             Assert.True(details.ShowPeriodicEval);
+
+            // Going back past the first page leaves the request open.
+            Phone.Invoke(() => details.NaviageBack(9));
+            Assert.Same(details, Phone.CurrentPage.BindingContext);
         }
 
         [Fact]

@@ -7,8 +7,9 @@ namespace VistingDoctor.UI.CustomViews
     {
         var view = (RadioButton)bindable;
 
-        // A null command attaches nothing. A command attaches one single-tap recognizer to View.
-        if (newVal is System.Windows.Input.ICommand)
+        // A null command attaches nothing. The first command attaches one single-tap recognizer to
+        // View; a later command reuses it, since it reads ClickedCommand at tap time.
+        if (newVal is System.Windows.Input.ICommand && view.View.GestureRecognizers.Count == 0)
         {
             var tapGestureRecognizer = new Xamarin.Forms.TapGestureRecognizer
             {

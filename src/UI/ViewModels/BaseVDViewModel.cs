@@ -241,9 +241,8 @@ namespace VistingDoctor.UI.ViewModels {
             for (int i = 0; i < mArray.Length - backCount; i++) {
                 backTo += mArray[i] + "/";
             }
-            // The last argument requests modal navigation. Building a Uri from an empty string
-            // throws.
-            navigationService.NavigateAsync(new Uri(backTo), null, false, true);
+            // The path is a navigation path, not an address, so it is built as a relative Uri.
+            navigationService.NavigateAsync(new Uri(backTo, UriKind.Relative), null, false, true);
         }
         #endregion
 
@@ -310,7 +309,7 @@ namespace VistingDoctor.UI.ViewModels {
                         ErrorMessage = UI.Resx.AppResources.service_navailable;
                         ShowRetry = true;
                         if (!isFullScreen)
-                            ShowErrorToast(ErrorMessage, ReqCode, ShowRetryButton, true);
+                            ShowErrorToast(ErrorMessage, ReqCode, ShowRetryButton);
                         break;
                     default:
                         ErrorMessage = UI.Resx.AppResources.unknown_error;
@@ -322,9 +321,8 @@ namespace VistingDoctor.UI.ViewModels {
             }
             else if (exception is HttpRequestException) {
                 var httpException = (HttpRequestException)exception;
-                // Only a WebException inner cause sets a message and the retry flag; any other
-                // cause leaves ErrorMessage as it was from an earlier failure, and the toast below
-                // repeats that old text.
+                // A WebException inner cause picks the message by its status; any other cause is
+                // reported as no connection, as the WebException default is.
                 if (httpException.InnerException is WebException) {
                     switch (((WebException)httpException.InnerException).Status) {
                         case WebExceptionStatus.ConnectFailure:
@@ -337,6 +335,10 @@ namespace VistingDoctor.UI.ViewModels {
                             ErrorMessage = UI.Resx.AppResources.no_connection;
                             break;
                     }
+                    ShowRetry = true;
+                }
+                else {
+                    ErrorMessage = UI.Resx.AppResources.no_connection;
                     ShowRetry = true;
                 }
                 if (!isFullScreen)

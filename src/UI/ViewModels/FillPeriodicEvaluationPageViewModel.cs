@@ -234,8 +234,9 @@ namespace VistingDoctor.UI.ViewModels
                 }
             }
 
-            // Validation marks every item before this check, so all errors show at once.
-            bool IsValid = true;
+            // Validation marks every item before this check, so all errors show at once. With
+            // nothing loaded there is nothing to save.
+            bool IsValid = Items.Count > 0;
             foreach (EvaluationQuestion item in Items)
             {
                 if (item.HasError) {
@@ -253,8 +254,8 @@ namespace VistingDoctor.UI.ViewModels
 
 
         /// <summary>
-        /// Items[0] is a server question here because validation passed only after loading, and the
-        /// notes row is always last.
+        /// Items[0] is a loaded row here because validation passes only when Items is not empty, and
+        /// the notes row is always last.
         /// </summary>
         private void SaveEvaluation() {
             if (ValidateAnswes())
@@ -293,12 +294,14 @@ namespace VistingDoctor.UI.ViewModels
                     .ObserveOn(schedulerFacade.GetMainScheduler())
                     .Subscribe((x) => {
                         HideLoadingDialog();
-                        // When success is false the dialog closes but the page stays open with no
-                        // message.
+                        // When success is false the page stays open and shows the server's message.
                         if (x.success) { 
                             ShowToast(x.successMessage);
                             VDDetailsPageViewModel.REFRESH = true;
                             GoBack();
+                        }
+                        else {
+                            ShowToast(x.errorMessage?.ToString() ?? AppResources.unknown_error);
                         }
                         subscription.Dispose();
 
