@@ -37,6 +37,10 @@ namespace VistingDoctor.Tests
             var dates = All("date");
             Phone.SetDate(dates[0].Number, new DateTime(2027, 2, 1));
             Phone.SetDate(dates[1].Number, new DateTime(2027, 12, 31));
+            Phone.Type(AppResources.salary, "5000");
+            Phone.Type(AppResources.salary, "");
+            Phone.Tap(AppResources.submit);
+            Assert.True(form.SalaryHasError && !form.ContractEndHasError);
             Phone.Type(AppResources.salary, "١٥٠٠٠");
             Phone.Tap(AppResources.submit);
 

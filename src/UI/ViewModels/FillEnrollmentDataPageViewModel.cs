@@ -374,8 +374,7 @@ namespace VistingDoctor.UI.ViewModels
                 request.Id = doctorId;
                 request.Notes = Notes;
                 // Goes through double first, so "1500.5" becomes "1500.5"; the parse uses the
-                // current culture and throws on text that is not a number, which IsValid does not
-                // check.
+                // current culture, as IsValid's check does.
                 request.Salary = Convert.ToDecimal(Convert.ToDouble(SalaryFianl)).ToString();
                 // Index 0 is the one-visit item and 1 is multi-visit, matching the order built in
                 // Init; reordering that list flips this flag.
@@ -519,7 +518,7 @@ namespace VistingDoctor.UI.ViewModels
                 ReentriesCountHasError = false;
             }
 
-            if (SalaryFianl == null)
+            if (!decimal.TryParse(SalaryFianl, out _))
             {
                 SalaryErrorMsg = Resx.AppResources.enter_salary;
                 SalaryHasError = true;

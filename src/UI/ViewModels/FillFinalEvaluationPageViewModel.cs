@@ -122,6 +122,7 @@ namespace VistingDoctor.UI.ViewModels
         /// </summary>
         private void ItemSelected(Answer answer)
         {
+            var wasSelected = answer.IsSelectedAnswer;
             foreach (var item in MCQItems)
             {
                 item.IsSelectedAnswer = false;
@@ -129,7 +130,7 @@ namespace VistingDoctor.UI.ViewModels
                 {
                     // Toggles the passed instance, not the list item; they are the same only when
                     // the view passes an item from MCQItems.
-                    answer.IsSelectedAnswer = !answer.IsSelectedAnswer;
+                    answer.IsSelectedAnswer = !wasSelected;
                 }
             }
 
