@@ -19,12 +19,28 @@ namespace VistingDoctor.Tests
             var list = ViewModel<VDSearchResultsViewModel>();
             Phone.WaitUntil(() => list.VDItems.Count == 10 && list.HasMorePages);
 
+            // A pull right after a load-more tap shows page 1 alone.
+            var loadMore = (Xamarin.Forms.Button)Phone.Find(AppResources.load_more, "button").Element;
+            var listView = (Xamarin.Forms.ListView)Phone.Items().First(i => i.Kind == "list").Element;
+            Phone.Invoke(() => { loadMore.SendClicked(); listView.BeginRefresh(); });
+            Phone.WaitUntil(() => !list.IsRefreshing);
+            Phone.Settle();
+            Assert.Equal(10, list.VDItems.Count);
+            Assert.True(list.HasMorePages);
+
             Phone.Tap(AppResources.load_more);
             Phone.WaitUntil(() => list.VDItems.Count == 12);
             Assert.False(list.HasMorePages);
 
+            // A failed refresh is marked until a later one works.
+            var sessions = store.Sessions.ToList();
+            store.Sessions.Clear();
+            Phone.Pull(ListNumber());
+            Phone.WaitUntil(() => list.LoadMoreFail && !list.IsRefreshing);
+            foreach (var session in sessions) store.Sessions[session.Key] = session.Value;
             Phone.Pull(ListNumber());
             Phone.WaitUntil(() => list.VDItems.Count == 10 && !list.IsRefreshing);
+            Assert.False(list.LoadMoreFail);
 
             var first = list.VDItems[0];
             Phone.Tap(first.fullName);

@@ -158,6 +158,8 @@ namespace VistingDoctor.UI.ViewModels
 
         private void Load()
         {
+            // A load still pending is dropped, so a page is never asked for and added twice.
+            subscription?.Dispose();
             switch (requestType)
             {
                 case TYPE_SEARCH:
@@ -210,6 +212,7 @@ namespace VistingDoctor.UI.ViewModels
             }
             result.value.items.ForEach(VDItems.Add);
             subscription.Dispose();
+            LoadMoreFail = false;
             // Paging stops when every item is loaded or when a page comes back empty. The
             // empty-page check ends paging even if totalItemCount never matches the count.
             if (VDItems.Count == result.value.totalItemCount
