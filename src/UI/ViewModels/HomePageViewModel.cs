@@ -172,7 +172,7 @@ namespace VistingDoctor.UI.ViewModels
 
         private void UserInfoFail(Exception err)
         {
-            Console.Write("");
+            HandleFilure(err, 0, false, false);
         }
 
 

@@ -175,7 +175,7 @@ namespace VistingDoctor.UI.ViewModels
                    },
                    err =>
                    {
-                       Console.Write("");
+                       HandleFilure(err, 0, false, false);
                    }
 
                );
