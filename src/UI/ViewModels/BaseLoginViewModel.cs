@@ -89,14 +89,15 @@ namespace VistingDoctor.UI.ViewModels
             var token = CrossFirebasePushNotification.Current.Token;
             // With no push token, or when registering it fails, a local failed response marked
             // isOwnReponse stands in, so login still completes.
+            var ownResponse = Observable.Return(new RegisterTokenResponse() { success = false, isOwnReponse = true });
             if (string.IsNullOrEmpty(token))
             {
-                return Observable.Return(new RegisterTokenResponse() { success = false, isOwnReponse = true });
+                return ownResponse;
             }
             else
             {
                 return dataStoreFactory.RegisterFireBaseToken(new RegisterTokenRequest() { Token = token })
-                    .Catch(Observable.Return(new RegisterTokenResponse() { success = false, isOwnReponse = true }));
+                    .Catch(ownResponse);
             }
         }
 

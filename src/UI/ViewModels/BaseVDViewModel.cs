@@ -335,12 +335,11 @@ namespace VistingDoctor.UI.ViewModels {
                             ErrorMessage = UI.Resx.AppResources.no_connection;
                             break;
                     }
-                    ShowRetry = true;
                 }
                 else {
                     ErrorMessage = UI.Resx.AppResources.no_connection;
-                    ShowRetry = true;
                 }
+                ShowRetry = true;
                 if (!isFullScreen)
                     ShowErrorToast(ErrorMessage, ReqCode, ShowRetryButton);
             }
