@@ -89,7 +89,7 @@ namespace VistingDoctor.Tests
             var question = new EvaluationQuestion { IsRangeQuestion = true };
             Phone.Invoke(() =>
             {
-                var cell = new RangeQuestionView1 { BindingContext = question };
+                var cell = new RangeQuestionView { BindingContext = question };
                 var from = ((Xamarin.Forms.Grid)cell.View).Children.OfType<BoxEntry>().First();
                 from.Text = "٥";
                 Assert.Equal(5, question.RangeFromFianl);

@@ -7,9 +7,9 @@ using Xamarin.Forms.Xaml;
 namespace VistingDoctor.UI.CustomViews
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class RangeQuestionView1 : ViewCell
+    public partial class RangeQuestionView : ViewCell
     {
-        public RangeQuestionView1()
+        public RangeQuestionView()
         {
             InitializeComponent();
             View.FlowDirection = Resx.Language.GetFlowDirection();
