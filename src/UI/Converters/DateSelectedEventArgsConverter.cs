@@ -12,8 +12,7 @@ namespace VistingDoctor.UI.Converters
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            var dateEvent = value as DateChangedEventArgs;
-            if (!(value is DateChangedEventArgs))
+            if (!(value is DateChangedEventArgs dateEvent))
             {
                 throw new ArgumentException("Expected value to be of type DateChangedEventArgs", "value");
             }

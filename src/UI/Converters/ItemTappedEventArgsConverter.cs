@@ -12,8 +12,7 @@ namespace VistingDoctor.UI.Converters
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            var itemTappedEventArgs = value as ItemTappedEventArgs;
-            if (!(value is ItemTappedEventArgs))
+            if (!(value is ItemTappedEventArgs itemTappedEventArgs))
             {
                 throw new ArgumentException("Expected value to be of type ItemTappedEventArgs", "value");
             }

@@ -12,8 +12,7 @@ namespace VistingDoctor.UI.Converters
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            var textChanged = value as TextChangedEventArgs;
-            if (!(value is TextChangedEventArgs))
+            if (!(value is TextChangedEventArgs textChanged))
             {
                 throw new ArgumentException("Expected value to be of type TextChangedEventArgs", "value");
             }

@@ -16,15 +16,13 @@ namespace VistingDoctor.UI.Converters
             {
                 return "";
             }
-            if (value is decimal)
+            if (value is decimal d)
             {
-                var d = (decimal)value;
                 // ToString uses the current thread culture, not the culture argument.
                 return d == 0 ? "" : d.ToString();
             }
-            if (value is int)
+            if (value is int i)
             {
-                var i = (int)value;
                 return i == 0 ? "" : i.ToString();
             }
             return value.ToString();

@@ -35,7 +35,7 @@ namespace VistingDoctor.UI.CustomViews
             // Writing Text raises TextChanged again; the second pass finds no minus or decimal
             // point, so it settles.
             boxEntry.Text = Utils.CleanStringFromDecimalPoints(enteredText);
-            boxEntry.FianlValue = string.IsNullOrEmpty(enteredText) ? "-1" : (Utils.ConvertArabicIntegerToEnglish(boxEntry.Text)).ToString();
+            boxEntry.FianlValue = string.IsNullOrEmpty(enteredText) ? "-1" : Utils.ConvertArabicIntegerToEnglish(boxEntry.Text);
         }
 
     }

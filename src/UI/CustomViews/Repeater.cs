@@ -42,14 +42,14 @@ namespace VistingDoctor.UI.CustomViews
         /// </summary>
         private static void ItemsSourceChanging(BindableObject bindable, object oldValue, object newValue)
         {
-            if (oldValue is INotifyCollectionChanged && oldValue != null)
+            if (oldValue is INotifyCollectionChanged oldCollection)
             {
-                ((INotifyCollectionChanged)oldValue).CollectionChanged -= ((Repeater)bindable).OnCollectionChanged;
+                oldCollection.CollectionChanged -= ((Repeater)bindable).OnCollectionChanged;
             }
 
-            if (newValue is INotifyCollectionChanged && newValue != null)
+            if (newValue is INotifyCollectionChanged newCollection)
             {
-                ((INotifyCollectionChanged)newValue).CollectionChanged += ((Repeater)bindable).OnCollectionChanged;
+                newCollection.CollectionChanged += ((Repeater)bindable).OnCollectionChanged;
             }
         }
         private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs notifyCollectionChangedEventArgs)
@@ -82,8 +82,7 @@ namespace VistingDoctor.UI.CustomViews
                 {
                     // ItemTemplate must be set once a source is present. Template content that is
                     // not a ViewCell is skipped silently.
-                    var content = this.ItemTemplate.CreateContent() as ViewCell;
-                    if (content != null)
+                    if (this.ItemTemplate.CreateContent() is ViewCell content)
                     {
                         this.Children.Add(content.View);
                         content.BindingContext = item;

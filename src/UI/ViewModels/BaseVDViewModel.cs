@@ -255,8 +255,7 @@ namespace VistingDoctor.UI.ViewModels {
             // on top of it.
             if (isFullScreen)
                 Error = true;
-            if (exception is ApiException) {
-                var apiException = (ApiException)exception;
+            if (exception is ApiException apiException) {
                 // Only these three status codes get their own message; every other status falls to
                 // the default branch with a generic message and a retry flag.
                 switch (apiException.StatusCode) {
@@ -319,12 +318,11 @@ namespace VistingDoctor.UI.ViewModels {
                         break;
                 }
             }
-            else if (exception is HttpRequestException) {
-                var httpException = (HttpRequestException)exception;
+            else if (exception is HttpRequestException httpException) {
                 // A WebException inner cause picks the message by its status; any other cause is
                 // reported as no connection, as the WebException default is.
-                if (httpException.InnerException is WebException) {
-                    switch (((WebException)httpException.InnerException).Status) {
+                if (httpException.InnerException is WebException webException) {
+                    switch (webException.Status) {
                         case WebExceptionStatus.ConnectFailure:
                             ErrorMessage = UI.Resx.AppResources.no_connection;
                             break;

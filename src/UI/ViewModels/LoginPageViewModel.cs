@@ -276,7 +276,7 @@ namespace VistingDoctor.UI.ViewModels
             // External doctors log in the same way as employees, and both send login type "1".
             if (userType == 1 || userType==3)
             {
-                subscription = dataStoreFactory.Login(UserName, Password, 1.ToString())
+                subscription = dataStoreFactory.Login(UserName, Password, "1")
                 .SubscribeOn(iSchedulerFacade.GetIOScheduler())
                 .ObserveOn(iSchedulerFacade.GetMainScheduler())
                 .Subscribe(LoginSuccess, LoginFailure);

@@ -121,7 +121,7 @@ namespace VistingDoctor.UI.ViewModels
         {
             // The ID number acts as the username and the code as the password, with login type
             // "2".
-            subscription = dataStoreFactory.Login(iqamaNumber, ActivationCodeFinalValue, 2.ToString())
+            subscription = dataStoreFactory.Login(iqamaNumber, ActivationCodeFinalValue, "2")
                 .SubscribeOn(iSchedulerFacade.GetIOScheduler())
                 .ObserveOn(iSchedulerFacade.GetMainScheduler())
                 .Subscribe(LoginSuccess, LoginFailure);

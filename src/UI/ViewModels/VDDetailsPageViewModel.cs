@@ -125,11 +125,10 @@ namespace VistingDoctor.UI.ViewModels
 
             if (parameters.ContainsKey(REQUEST_ID))
             {
-                string requestId = parameters.GetValue<string>(REQUEST_ID);
                 // A stub holding only the id, enough for Referesh to fetch the full details.
                 VDInfo = new VisitingDoctorItem
                 {
-                    id = requestId
+                    id = parameters.GetValue<string>(REQUEST_ID)
                 };
                 Referesh();
             }

@@ -24,8 +24,7 @@ namespace VistingDoctor.UI.Views
 
         protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
         {
-            var question = item as EvaluationQuestion;
-            if (question == null)
+            if (!(item is EvaluationQuestion question))
             {
                 return OtherTemplate;
             }
