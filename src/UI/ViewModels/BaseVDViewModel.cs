@@ -363,7 +363,7 @@ namespace VistingDoctor.UI.ViewModels {
 
         public async void ShowErrorToast(string message, int ReqCode = 0, bool ShowRetry = false, bool ShowLogin = false) {
             // Only Android and iOS are handled; on any other platform no message is shown.
-            if (Xamarin.Forms.Device.RuntimePlatform == "Android") {
+            if (Xamarin.Forms.Device.RuntimePlatform == Device.Android) {
                 // Android uses a timed top toast with one action button. The login action takes
                 // precedence over retry when both are requested.
                 if (ShowRetry || ShowLogin) {
@@ -392,7 +392,7 @@ namespace VistingDoctor.UI.ViewModels {
                     ShowToast(message);
                 }
             }
-            else if (Device.RuntimePlatform == "iOS") {
+            else if (Device.RuntimePlatform == Device.iOS) {
                 // iOS uses a confirm dialog instead of an actionable toast. Awaiting the dialog
                 // runs inside async void, so the caller does not wait for the user's choice.
                 if (ShowLogin) {

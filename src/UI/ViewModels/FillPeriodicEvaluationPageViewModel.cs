@@ -101,9 +101,9 @@ namespace VistingDoctor.UI.ViewModels
                 }, (ex) => {
                     Error = true;
                     subscription.Dispose();
-                    // Marks Error first so the page can show its error state; request code 0 is
-                    // LOAD_FILL_INFO so a retry reloads.
-                    HandleFilure(ex, 0, false, true, false);
+                    // Marks Error first so the page can show its error state; request code
+                    // LOAD_FILL_INFO makes a retry reload.
+                    HandleFilure(ex, LOAD_FILL_INFO, false, true, false);
                 });
         }
 

@@ -229,12 +229,12 @@ namespace VistingDoctor.UI.ViewModels
             items = new ObservableCollection<DoctorType>() {
                 new DoctorType() {
                     Title = AppResources.yes,
-                    Id=2
+                    Id=USER_INTERNAL_DOCTOR
 
                 },
                 new DoctorType() {
                     Title = AppResources.no,
-                    Id=3
+                    Id=USER_EXTERNAL_DOCTOR
                 }
             };
             // DcoctorTypeSelectedIndex is still 0 here, so the label starts as the first entry. It
@@ -262,7 +262,7 @@ namespace VistingDoctor.UI.ViewModels
             EmployeeButtonTextColor = WHITE;
             IsDoctor = false;
             IsEmployee = true;
-            userType = 1;
+            userType = USER_EMPLOYEE;
         }
 
 
@@ -274,14 +274,14 @@ namespace VistingDoctor.UI.ViewModels
         {
 
             // External doctors log in the same way as employees, and both send login type "1".
-            if (userType == 1 || userType==3)
+            if (userType == USER_EMPLOYEE || userType==USER_EXTERNAL_DOCTOR)
             {
                 subscription = dataStoreFactory.Login(UserName, Password, "1")
                 .SubscribeOn(iSchedulerFacade.GetIOScheduler())
                 .ObserveOn(iSchedulerFacade.GetMainScheduler())
                 .Subscribe(LoginSuccess, LoginFailure);
             }
-            else if(userType==2)
+            else if(userType==USER_INTERNAL_DOCTOR)
             {
                 // Registered doctors log in in two steps: this call only asks for a code, and the
                 // login itself happens on the verification page.
@@ -299,11 +299,11 @@ namespace VistingDoctor.UI.ViewModels
         {
             switch (userType)
             {
-                case 1:
+                case USER_EMPLOYEE:
                     return ValidateUsernamePassword();
-                case 2:
+                case USER_INTERNAL_DOCTOR:
                     return ValidateMobileIqama();
-                case 3:
+                case USER_EXTERNAL_DOCTOR:
                     return ValidateUsernamePassword();
                 default:
                     return false;

@@ -182,7 +182,7 @@ namespace VistingDoctor.UI.ViewModels
             // A null specialty or status means no filter. Both "nothing picked" and "All" send
             // null.
             NavigationParameters param = new NavigationParameters {
-                { VDSearchResultsViewModel.DATA_TYPE ,2 },
+                { VDSearchResultsViewModel.DATA_TYPE ,VDSearchResultsViewModel.TYPE_SEARCH },
                 { VDSearchResultsViewModel.SPECIALIZATION_ID ,GetSpecializationVal() },
                 {VDSearchResultsViewModel.STATUS_ID,GetStatusVal() }
             };
