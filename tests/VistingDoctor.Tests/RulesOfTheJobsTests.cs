@@ -142,8 +142,8 @@ namespace VistingDoctor.Tests
                 { FillEnrollmentDataPageViewModel.DOCTOR_ID, "vpr-1014" },
                 { FillEnrollmentDataPageViewModel.PRACTITIONER_TYPE, 3 }
             });
-            vm.Date1SelectedCommand.Execute(new DateTime(2027, 1, 10));
-            vm.Date2SelectedCommand.Execute(new DateTime(2027, 1, 10));
+            vm.ContractStartDateSelectedCommand.Execute(new DateTime(2027, 1, 10));
+            vm.ContractEndDateSelectedCommand.Execute(new DateTime(2027, 1, 10));
             vm.SalaryFianl = "9000";
 
             vm.SubmitCommand.Execute();

@@ -147,7 +147,7 @@ namespace VistingDoctor.Data.Entities
             }
         }
 
-        public DelegateCommand<object> TestCom { get; set; }        
+        public DelegateCommand<object> AnswerSelectedCommand { get; set; }        
 
     }
 

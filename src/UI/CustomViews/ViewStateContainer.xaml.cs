@@ -116,9 +116,9 @@ namespace VistingDoctor.UI.CustomViews
         public ViewStateContainer()
         {
             InitializeComponent();
-            // Only the element named test gets this control as its context, so its bindings read
+            // Only StateLayout gets this control as its context, so its bindings read
             // the properties above. Other content keeps the context inherited from the page.
-            this.test.BindingContext = this;
+            this.StateLayout.BindingContext = this;
         }
     }
 }

@@ -127,7 +127,7 @@ namespace VistingDoctor.UI.Resx {
         /// <summary>
         ///   Looks up a localized string similar to لا يوجد اتصال بالإنترنت.
         /// </summary>
-        internal static string o_connection {
+        internal static string no_connection {
             get {
                 return ResourceManager.GetString("no_connection", resourceCulture);
             }
@@ -136,7 +136,7 @@ namespace VistingDoctor.UI.Resx {
         /// <summary>
         ///   Looks up a localized string similar to خطأ غير معروف.
         /// </summary>
-        internal static string nunknown_error {
+        internal static string unknown_error {
             get {
                 return ResourceManager.GetString("unknown_error", resourceCulture);
             }

@@ -73,14 +73,14 @@ namespace VistingDoctor.UI.ViewModels
             var fireRes = RegsiterToken();
             // CombineLatest waits until both the user info and the token result have emitted, then
             // navigates once with both.
-            Observable.CombineLatest(info, fireRes, (x, y) =>
+            Observable.CombineLatest(info, fireRes, (userInfo, tokenResponse) =>
             {
-                return new { x, y };
+                return new { userInfo, tokenResponse };
             })
             .SubscribeOn(iSchedulerFacade.GetIOScheduler()).ObserveOn(iSchedulerFacade.GetMainScheduler())
-            .Subscribe(resx =>
+            .Subscribe(result =>
             {
-                InfoSuccess(resx.x, resx.y);
+                InfoSuccess(result.userInfo, result.tokenResponse);
             }, LoginFailure);
         }
 

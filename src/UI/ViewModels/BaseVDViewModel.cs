@@ -233,13 +233,13 @@ namespace VistingDoctor.UI.ViewModels {
         public void NaviageBack(int backCount) {
 
             var backTo = "";
-            var mainPage = navigationService.GetNavigationUriPath();
-            var mArray = mainPage.Split('/');
+            var currentPath = navigationService.GetNavigationUriPath();
+            var segments = currentPath.Split('/');
             // Drops the last backCount segments of the current navigation path. For example,
             // "Main/List/Detail" with backCount 1 splits into three parts and keeps two, giving
             // "Main/List/". A backCount at or above the segment count gives an empty string.
-            for (int i = 0; i < mArray.Length - backCount; i++) {
-                backTo += mArray[i] + "/";
+            for (int i = 0; i < segments.Length - backCount; i++) {
+                backTo += segments[i] + "/";
             }
             // The path is a navigation path, not an address, so it is built as a relative Uri.
             navigationService.NavigateAsync(new Uri(backTo, UriKind.Relative), null, false, true);

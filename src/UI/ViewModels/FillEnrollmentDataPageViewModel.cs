@@ -20,8 +20,8 @@ namespace VistingDoctor.UI.ViewModels
         public DelegateCommand SelectContractEndDateCommand { get; set; }
         public DelegateCommand SelectVisaStartDateCommand { get; set; }
         public DelegateCommand SelectVisaEndDateCommand { get; set; }
-        public DelegateCommand<object> Date1SelectedCommand { get; set; }
-        public DelegateCommand<object> Date2SelectedCommand { get; set; }
+        public DelegateCommand<object> ContractStartDateSelectedCommand { get; set; }
+        public DelegateCommand<object> ContractEndDateSelectedCommand { get; set; }
         public DelegateCommand<object> VisaStartDateSelectedCommand { get; set; }
         public DelegateCommand<object> VisaEndDateSelectedCommand { get; set; }
         public DelegateCommand ReentriesSelectedCommand { get; set; }
@@ -261,8 +261,8 @@ namespace VistingDoctor.UI.ViewModels
             // A fixed culture keeps digits and separators the same whatever the device locale.
             locale = new CultureInfo("en-GB");
 
-            Date1SelectedCommand = new DelegateCommand<object>(Date1Changed);
-            Date2SelectedCommand = new DelegateCommand<object>(Date2Changed);
+            ContractStartDateSelectedCommand = new DelegateCommand<object>(ContractStartDateChanged);
+            ContractEndDateSelectedCommand = new DelegateCommand<object>(ContractEndDateChanged);
             VisaStartDateSelectedCommand = new DelegateCommand<object>(VisaStartDateChanged);
             VisaEndDateSelectedCommand = new DelegateCommand<object>(VisaEndDateChanged);
             ReentriesSelectedCommand = new DelegateCommand(()=>
@@ -321,29 +321,29 @@ namespace VistingDoctor.UI.ViewModels
         /// Handler for the contract start picker; the argument must be a boxed DateTime or the cast
         /// throws.
         /// </summary>
-        private void Date1Changed(object DateTime) 
+        private void ContractStartDateChanged(object date) 
         {
             // The DateTime is kept for comparisons and the string for display; the string staying
             // null is how IsValid tells that no date was picked.
-            WorkStartDateTime = (DateTime) DateTime;
+            WorkStartDateTime = (DateTime) date;
             WorkStartDate = WorkStartDateTime.ToString(DateFormat, locale);
             ContractStartHasError = false;
         }
-        private void Date2Changed(object DateTime)
+        private void ContractEndDateChanged(object date)
         {
-            ContractEndDateTime = (DateTime)DateTime;
+            ContractEndDateTime = (DateTime)date;
             ContractEndDate = ContractEndDateTime.ToString(DateFormat, locale);
             ContractEndHasError = false;
         }
-        private void VisaStartDateChanged(object DateTime)
+        private void VisaStartDateChanged(object date)
         {
-            VisaStartDateTime = (DateTime)DateTime;
+            VisaStartDateTime = (DateTime)date;
             VisaStartDate = VisaStartDateTime.ToString(DateFormat, locale);
             VisaStartHasError = false;
         }
-        private void VisaEndDateChanged(object DateTime)
+        private void VisaEndDateChanged(object date)
         {
-            VisaEndDateTime = (DateTime)DateTime;
+            VisaEndDateTime = (DateTime)date;
             VisaEndDate = VisaEndDateTime.ToString(DateFormat, locale);
             VisaEndHasError = false;
         }

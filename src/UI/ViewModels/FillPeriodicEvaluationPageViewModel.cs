@@ -132,9 +132,9 @@ namespace VistingDoctor.UI.ViewModels
                 question.IsMultiSelectQuestion = true;
                 // Answers find their question through questionIndex instead of a captured
                 // reference.
-                question.TestCom = new DelegateCommand<object>((obje) => {
-                    Answer p = (Answer)obje;
-                    AnswerSelected(p, Items[p.questionIndex]);
+                question.AnswerSelectedCommand = new DelegateCommand<object>((parameter) => {
+                    Answer answer = (Answer)parameter;
+                    AnswerSelected(answer, Items[answer.questionIndex]);
                 });
                 foreach (var item in question.questionAnswerDto)
                 {
@@ -266,7 +266,7 @@ namespace VistingDoctor.UI.ViewModels
                     Notes = Notes,
                 };
 
-                System.Collections.Generic.List<PeriodicEvaluationQuestionAnswer> Qs = new System.Collections.Generic.List<PeriodicEvaluationQuestionAnswer>();
+                System.Collections.Generic.List<PeriodicEvaluationQuestionAnswer> answers = new System.Collections.Generic.List<PeriodicEvaluationQuestionAnswer>();
                 foreach (EvaluationQuestion item in Items)
                 {
                     if (item.isNotes)
@@ -275,7 +275,7 @@ namespace VistingDoctor.UI.ViewModels
                         req.Notes = item.notes;
                     }
                     else {
-                        Qs.Add(new PeriodicEvaluationQuestionAnswer() { 
+                        answers.Add(new PeriodicEvaluationQuestionAnswer() { 
                             EvaluationQuestionId = item.evaluationQuestionId,
                             HospitalEnrollmentId = item.hospitalEnrollmentId,
                             McqEvaluationAnswerId = item.SelctedAnswerID,
@@ -285,7 +285,7 @@ namespace VistingDoctor.UI.ViewModels
                         });
                     }
                 }
-                req.PeriodicEvaluationQuestionAnswers = Qs;
+                req.PeriodicEvaluationQuestionAnswers = answers;
                 ShowLoadingDialog();
         
  

@@ -162,8 +162,8 @@ namespace VistingDoctor.UI.ViewModels
         /// </summary>
         private async Task<bool> ConfirmLogout()
         {
-            bool ci = await UserDialogs.Instance.ConfirmAsync(AppResources.confirm_logout_message, AppResources.confirm_logout_title, AppResources.logout, AppResources.cancel);
-            if (ci)
+            bool confirmed = await UserDialogs.Instance.ConfirmAsync(AppResources.confirm_logout_message, AppResources.confirm_logout_title, AppResources.logout, AppResources.cancel);
+            if (confirmed)
             {
                 dataStoreFactory.Logout()
                .SubscribeOn(iSchedulerFacade.GetIOScheduler())
@@ -181,7 +181,7 @@ namespace VistingDoctor.UI.ViewModels
                );
             }
 
-            return ci;
+            return confirmed;
         }
         #endregion
     }
