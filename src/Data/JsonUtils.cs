@@ -7,10 +7,10 @@ namespace VistingDoctor.Data
     public static class JsonUtils
     {
         /// <summary>
-        /// Object to josn.
+        /// Object to JSON.
         /// </summary>
-        /// <returns>The to josn.</returns>
-        public static string ObjectToJosn(this object o)
+        /// <returns>The object as JSON.</returns>
+        public static string ObjectToJson(this object o)
         {
             // Writing uses DataContractJsonSerializer, so data contract attributes decide the
             // output. Dictionaries are written as plain JSON objects, the form Json.NET reads back.
@@ -31,7 +31,7 @@ namespace VistingDoctor.Data
         /// </summary>
         /// <returns>The to object.</returns>
         /// <typeparam name="T">The 1st type parameter.</typeparam>
-        public static T JosnToObject<T>(this string o)
+        public static T JsonToObject<T>(this string o)
         {
             // Reading uses Json.NET, a different serializer from the writer above.
             return JsonConvert.DeserializeObject<T>(o);

@@ -10,7 +10,7 @@ namespace VistingDoctor.Data
     {
 
         private const string ADMIN_ROLE_ID = "3b344c6f-a4d2-e711-9421-00155d023b01";
-        private const string HEALTH_PARTITIONER_ID = "a4d24e8c-a4d2-e711-9421-00155d023b01";
+        private const string HEALTH_PRACTITIONER_ID = "a4d24e8c-a4d2-e711-9421-00155d023b01";
         private const string DEPARTMENT_COORDINATOR_ID = "4a56d1ac-a4d2-e711-9421-00155d023b01";
         private const string DIRECTORATE_COORDINATOR_ID = "784ab6bb-a4d2-e711-9421-00155d023b01";
         private const string FACILITY_COORDINATOR_ID = "614ea3c9-a4d2-e711-9421-00155d023b01";
@@ -18,7 +18,7 @@ namespace VistingDoctor.Data
         /// This role is named in GetRoleName but is in no access group, so HasGeneralAccess is true
         /// for it.
         /// </summary>
-        private const string missionary_COORDINATOR_ID = "d4c48cee-8e54-4277-810d-a6c7dab3ebe7";
+        private const string MISSIONARY_COORDINATOR_ID = "d4c48cee-8e54-4277-810d-a6c7dab3ebe7";
 
         public static bool IsAdmin(string roleID)
         {
@@ -34,9 +34,9 @@ namespace VistingDoctor.Data
         /// <summary>
         /// Health practitioners are in no access group, so they get general access only.
         /// </summary>
-        public static bool  IsHealthPartioner(string roleID)
+        public static bool  IsHealthPractitioner(string roleID)
         {
-            if (roleID.Equals(HEALTH_PARTITIONER_ID))
+            if (roleID.Equals(HEALTH_PRACTITIONER_ID))
             {
                 return true;
             }
@@ -112,7 +112,7 @@ namespace VistingDoctor.Data
             {
                 case ADMIN_ROLE_ID:
                     return  AppResources.admin;
-                case HEALTH_PARTITIONER_ID:
+                case HEALTH_PRACTITIONER_ID:
                     return AppResources.health_practioner;
                 case DEPARTMENT_COORDINATOR_ID:
                     return AppResources.dept_coordinator;
@@ -120,7 +120,7 @@ namespace VistingDoctor.Data
                     return AppResources.directorate_coordinator;
                 case FACILITY_COORDINATOR_ID:
                     return AppResources.facility_coordinator;
-                case missionary_COORDINATOR_ID:
+                case MISSIONARY_COORDINATOR_ID:
                     return AppResources.missionary;
                 default:
                     return "";

@@ -22,7 +22,7 @@ namespace VistingDoctor.UI
             return text == null ? null : new string(text.Select(c => c >= '٠' && c <= '٩' ? (char)('0' + c - '٠') : c).ToArray());
         }
 
-        public static bool IsValiMobile(string mobile)
+        public static bool IsValidMobile(string mobile)
         {
             return Regex.IsMatch(mobile, Constants.MOBILE_REGEX);
         }
@@ -30,7 +30,7 @@ namespace VistingDoctor.UI
         /// <summary>
         /// Ten digits, the first 1 for a citizen or 2 for a resident.
         /// </summary>
-        public static bool IsValiIqama(string iqama)
+        public static bool IsValidIqama(string iqama)
         {
             return Regex.IsMatch(iqama, "^[12][0-9]{9}$");
         }

@@ -73,10 +73,10 @@ namespace VistingDoctor.Tests
             Phone.Tap(AppResources.search);
             var search = ViewModel<SearchVDViewModel>();
             Phone.WaitUntil(() => search.Success);
-            Assert.Equal(AppResources.all, search.SpecilizationItems[0].text);
-            Assert.Equal(AppResources.all, search.StausItems[0].text);
+            Assert.Equal(AppResources.all, search.SpecializationItems[0].text);
+            Assert.Equal(AppResources.all, search.StatusItems[0].text);
 
-            var specialty = search.SpecilizationItems.ToList().FindIndex(i => i.value == "1");
+            var specialty = search.SpecializationItems.ToList().FindIndex(i => i.value == "1");
             Phone.Pick(AppResources.specialty, specialty);
             Phone.Tap(AppResources.search);
 

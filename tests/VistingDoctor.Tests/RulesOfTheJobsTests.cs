@@ -47,23 +47,23 @@ namespace VistingDoctor.Tests
         public void Failures_pick_their_message_and_actions()
         {
             var vm = new BaseVDViewModel();
-            vm.HandleFilure(Api(HttpStatusCode.BadRequest, "{\"error\":\"invalid_grant\"}"), 0, false, false);
+            vm.HandleFailure(Api(HttpStatusCode.BadRequest, "{\"error\":\"invalid_grant\"}"), 0, false, false);
             Assert.Equal(AppResources.username_not_correct, vm.ErrorMessage);
             Assert.True(Toasted(AppResources.username_not_correct));
 
-            vm.HandleFilure(Api(HttpStatusCode.BadRequest, "{\"error\":\"not_registered_practitioner\"}"));
+            vm.HandleFailure(Api(HttpStatusCode.BadRequest, "{\"error\":\"not_registered_practitioner\"}"));
             Assert.Equal(AppResources.user_not_registered, vm.ErrorMessage);
             Assert.True(vm.Error);
 
-            vm.HandleFilure(Api(HttpStatusCode.ServiceUnavailable, ""), 0, true, false);
+            vm.HandleFailure(Api(HttpStatusCode.ServiceUnavailable, ""), 0, true, false);
             Assert.Equal(AppResources.service_navailable, vm.ErrorMessage);
             Assert.Equal(AppResources.retry, Phone.Toasts.Last().ActionText);
 
-            vm.HandleFilure(new HttpRequestException("refused", new System.Net.Sockets.SocketException()), 0, false, false);
+            vm.HandleFailure(new HttpRequestException("refused", new System.Net.Sockets.SocketException()), 0, false, false);
             Assert.Equal(AppResources.no_connection, vm.ErrorMessage);
             Assert.Equal(AppResources.no_connection, Phone.Toasts.Last().Text);
 
-            vm.HandleFilure(new InvalidOperationException("boom"));
+            vm.HandleFailure(new InvalidOperationException("boom"));
             Assert.Equal(AppResources.unknown_error, vm.ErrorMessage);
             Assert.True(vm.ShowRetry);
         }
@@ -79,7 +79,7 @@ namespace VistingDoctor.Tests
             Assert.False(question.HasError);
 
             question.HasError = true;
-            question.SelctedAnswerID = "11";
+            question.SelectedAnswerID = "11";
             Assert.False(question.HasError);
         }
 
@@ -92,11 +92,11 @@ namespace VistingDoctor.Tests
                 var cell = new RangeQuestionView { BindingContext = question };
                 var from = ((Xamarin.Forms.Grid)cell.View).Children.OfType<BoxEntry>().First();
                 from.Text = "٥";
-                Assert.Equal(5, question.RangeFromFianl);
+                Assert.Equal(5, question.RangeFromFinal);
                 from.Text = "";
-                Assert.Equal("-1", from.FianlValue);
+                Assert.Equal("-1", from.FinalValue);
             });
-            Assert.Equal(-1, question.RangeFromFianl);
+            Assert.Equal(-1, question.RangeFromFinal);
         }
 
         [Fact]
@@ -144,11 +144,11 @@ namespace VistingDoctor.Tests
             });
             vm.ContractStartDateSelectedCommand.Execute(new DateTime(2027, 1, 10));
             vm.ContractEndDateSelectedCommand.Execute(new DateTime(2027, 1, 10));
-            vm.SalaryFianl = "9000";
+            vm.SalaryFinal = "9000";
 
             vm.SubmitCommand.Execute();
 
-            Assert.True(vm.IsExtrenalPractitioner);
+            Assert.True(vm.IsExternalPractitioner);
             Assert.Equal(AppResources.contract_start_before_end, vm.ContractEndErrorMsg);
             Assert.True(vm.VisaStartHasError && vm.VisaEndHasError && vm.ReentriesCountHasError);
             Assert.False(vm.SalaryHasError);
@@ -173,13 +173,13 @@ namespace VistingDoctor.Tests
         {
             var vm = new FillPeriodicEvaluationPageViewModel(null, new SchedulerFacade(), null);
             var choice = new EvaluationQuestion { IsMultiSelectQuestion = true, questionAnswerDto = new() };
-            var none = new EvaluationQuestion { IsRangeQuestion = true, RangeFromFianl = -1, RangeToFianl = -1 };
-            var noTo = new EvaluationQuestion { IsRangeQuestion = true, RangeFromFianl = 5, RangeToFianl = -1 };
-            var reversed = new EvaluationQuestion { IsRangeQuestion = true, RangeFromFianl = 8, RangeToFianl = 3 };
-            var valid = new EvaluationQuestion { IsRangeQuestion = true, RangeFromFianl = 0, RangeToFianl = 3 };
+            var none = new EvaluationQuestion { IsRangeQuestion = true, RangeFromFinal = -1, RangeToFinal = -1 };
+            var noTo = new EvaluationQuestion { IsRangeQuestion = true, RangeFromFinal = 5, RangeToFinal = -1 };
+            var reversed = new EvaluationQuestion { IsRangeQuestion = true, RangeFromFinal = 8, RangeToFinal = 3 };
+            var valid = new EvaluationQuestion { IsRangeQuestion = true, RangeFromFinal = 0, RangeToFinal = 3 };
             foreach (var q in new[] { choice, none, noTo, reversed, valid }) vm.Items.Add(q);
 
-            vm.SaveEvaluationCommad.Execute();
+            vm.SaveEvaluationCommand.Execute();
 
             Assert.Equal(AppResources.answer_question, choice.ErrorMessage);
             Assert.Equal(AppResources.answer_question, none.ErrorMessage);
@@ -189,7 +189,7 @@ namespace VistingDoctor.Tests
             Assert.True(Toasted(AppResources.answe_all));
 
             // Save before anything loaded has nothing to send.
-            new FillPeriodicEvaluationPageViewModel(null, new SchedulerFacade(), null).SaveEvaluationCommad.Execute();
+            new FillPeriodicEvaluationPageViewModel(null, new SchedulerFacade(), null).SaveEvaluationCommand.Execute();
             Assert.Equal(2, Phone.Toasts.Count(t => t.Text == AppResources.answe_all));
         }
     }

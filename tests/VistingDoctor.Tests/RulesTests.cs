@@ -33,17 +33,17 @@ namespace VistingDoctor.Tests
         [Fact]
         public void Mobile_and_identity_numbers_follow_their_patterns()
         {
-            Assert.True(Utils.IsValiMobile("+966551234567"));
-            Assert.False(Utils.IsValiMobile("0521234567"));
-            Assert.True(Utils.IsValiIqama("2012345678"));
-            Assert.False(Utils.IsValiIqama("3012345678"));
+            Assert.True(Utils.IsValidMobile("+966551234567"));
+            Assert.False(Utils.IsValidMobile("0521234567"));
+            Assert.True(Utils.IsValidIqama("2012345678"));
+            Assert.False(Utils.IsValidIqama("3012345678"));
         }
 
         [Fact]
         public void Json_written_for_the_cache_reads_back_with_its_dictionaries()
         {
             var item = new VisitingDoctorItem { id = "vpr-1019", periodicEvaluations = new() { ["pe-1019-1"] = "1" } };
-            var read = item.ObjectToJosn().JosnToObject<VisitingDoctorItem>();
+            var read = item.ObjectToJson().JsonToObject<VisitingDoctorItem>();
             Assert.Equal("vpr-1019", read.id);
             Assert.Equal("1", read.periodicEvaluations["pe-1019-1"]);
         }

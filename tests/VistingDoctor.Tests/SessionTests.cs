@@ -50,7 +50,7 @@ namespace VistingDoctor.Tests
             Assert.True(details.ShowPeriodicEval);
 
             // Going back past the first page leaves the request open.
-            Phone.Invoke(() => details.NaviageBack(9));
+            Phone.Invoke(() => details.NavigateBack(9));
             Assert.Same(details, Phone.CurrentPage.BindingContext);
         }
 

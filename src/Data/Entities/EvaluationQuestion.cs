@@ -60,17 +60,17 @@ namespace VistingDoctor.Data.Entities
         /// Picking any different answer clears HasError. The error cannot come back from this
         /// setter; something else must set it again.
         /// </summary>
-        string _SelctedAnswerID;
-        public string SelctedAnswerID
+        string _SelectedAnswerID;
+        public string SelectedAnswerID
         {
-            get { return _SelctedAnswerID; }
+            get { return _SelectedAnswerID; }
             set
             {
-                if (value != _SelctedAnswerID)
+                if (value != _SelectedAnswerID)
                 {
                     HasError = false;
-                    _SelctedAnswerID = value;
-                    OnPropertyChanged(this, "SelctedAnswerID");
+                    _SelectedAnswerID = value;
+                    OnPropertyChanged(this, "SelectedAnswerID");
                 }
             }
         }
@@ -117,8 +117,8 @@ namespace VistingDoctor.Data.Entities
             }
         }
 
-        public int RangeToFianl { get; set; }
-        public int RangeFromFianl { get; set; }
+        public int RangeToFinal { get; set; }
+        public int RangeFromFinal { get; set; }
 
         string _ErrorMessage;
         public string ErrorMessage

@@ -1,7 +1,7 @@
 namespace VistingDoctor.Data.Entities
 {
     /// <summary>
-    /// Shares the Value shape, isValid plus errors, with DoctorsDecistionResponse.
+    /// Shares the Value shape, isValid plus errors, with DoctorsDecisionResponse.
     /// </summary>
     public class FinalEvaluationResponse
     {

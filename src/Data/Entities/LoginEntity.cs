@@ -68,7 +68,7 @@ namespace VistingDoctor.Data.Entities
         public string errorDetails { get; set; }
         public string errorMessage { get; set; }
         public bool success { get; set; }
-        public bool isOwnReponse { get; set; }
+        public bool isOwnResponse { get; set; }
         public int responseStatus { get; set; }
         public object value { get; set; }
         public string successMessage { get; set; }

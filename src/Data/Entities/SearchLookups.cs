@@ -7,7 +7,7 @@ namespace VistingDoctor.Data.Entities
     /// </summary>
     public class SearchLookups
     {
-        public List<LookupItem> StausList { get; set; }
+        public List<LookupItem> StatusList { get; set; }
         public List<LookupItem> SpecialistsList { get; set; }
     }
 }

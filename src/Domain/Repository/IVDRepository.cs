@@ -18,11 +18,11 @@ namespace VistingDoctor.Domain.Repository
         /// <summary>
         /// Filters by speciality and status ids, paged the same way as GetMyTasksRequests.
         /// </summary>
-        IObservable<SearchResults> SearchVds(string specilizationId, string statusId, int pageNumber, int pageSize);
+        IObservable<SearchResults> SearchVds(string specializationId, string statusId, int pageNumber, int pageSize);
 
-        IObservable<DoctorsDecistionResponse> UpdateVDStatus(string id, bool status, string notes);
+        IObservable<DoctorsDecisionResponse> UpdateVDStatus(string id, bool status, string notes);
 
-        IObservable<EnrollementInfoRes> FillEnrollmentData(EnrollementInfoRequest request);
+        IObservable<EnrollmentInfoRes> FillEnrollmentData(EnrollmentInfoRequest request);
 
         /// <summary>
         /// Approved entries share the search endpoint, so paging matches SearchVds.

@@ -20,7 +20,7 @@ namespace VistingDoctor.Domain.Repository
             this.vDDataStoreFactory = vDDataStoreFactory;
         }
 
-        public IObservable<EnrollementInfoRes> FillEnrollmentData(EnrollementInfoRequest request)
+        public IObservable<EnrollmentInfoRes> FillEnrollmentData(EnrollmentInfoRequest request)
         {
             return vDDataStoreFactory.FillEnrollmentData(request);
         }
@@ -28,9 +28,9 @@ namespace VistingDoctor.Domain.Repository
         /// <summary>
         /// Both filter ids stay strings here, and no check on page values happens in this layer.
         /// </summary>
-        public IObservable<SearchResults> SearchVds(string specilizationId, string statusId, int pageNumber, int pageSize)
+        public IObservable<SearchResults> SearchVds(string specializationId, string statusId, int pageNumber, int pageSize)
         {
-            return vDDataStoreFactory.SearchVds(specilizationId,statusId, pageNumber, pageSize);
+            return vDDataStoreFactory.SearchVds(specializationId,statusId, pageNumber, pageSize);
 
         }
         public IObservable<SearchResults> GetApprovedVDs( int pageNumber, int pageSize)
@@ -74,7 +74,7 @@ namespace VistingDoctor.Domain.Repository
         /// <summary>
         /// Sends the decision flag and notes together for one request id.
         /// </summary>
-        public IObservable<DoctorsDecistionResponse> UpdateVDStatus(string id, bool status, string notes)
+        public IObservable<DoctorsDecisionResponse> UpdateVDStatus(string id, bool status, string notes)
         {
             return vDDataStoreFactory.UpdateVDStatus(id,status, notes);
         }

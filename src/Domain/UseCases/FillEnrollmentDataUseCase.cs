@@ -18,7 +18,7 @@ namespace VistingDoctor.Domain.UseCases
             this.vdrepository = vdrepository;
         }
 
-        public IObservable<EnrollementInfoRes> FillEnrollmentData(EnrollementInfoRequest request)
+        public IObservable<EnrollmentInfoRes> FillEnrollmentData(EnrollmentInfoRequest request)
         {
             return vdrepository.FillEnrollmentData(request);
         }

@@ -18,12 +18,12 @@ namespace VistingDoctor.Domain.UseCases
         /// <summary>
         /// Filter ids and page values reach the repository unchanged.
         /// </summary>
-        public IObservable<SearchResults> SearchVD(string specilizationId, string statusId, int pageNumber, int pageSize)
+        public IObservable<SearchResults> SearchVD(string specializationId, string statusId, int pageNumber, int pageSize)
         {
-            return repository.SearchVds(specilizationId, statusId, pageNumber, pageSize);
+            return repository.SearchVds(specializationId, statusId, pageNumber, pageSize);
         }
 
-        public IObservable<SearchResults> AppovedVDs( int pageNumber, int pageSize)
+        public IObservable<SearchResults> ApprovedVDs( int pageNumber, int pageSize)
         {
             return repository.GetApprovedVDs(pageNumber, pageSize);
         }
@@ -36,7 +36,7 @@ namespace VistingDoctor.Domain.UseCases
         /// Zip emits once both lookups have produced a value, pairing their first results; an error
         /// from either ends the combined stream.
         /// </summary>
-        public IObservable<SearchLookups> GetSeachFilters()
+        public IObservable<SearchLookups> GetSearchFilters()
         {
             var specialists = repository.GetSpecialities();
             var status = repository.GetStatus();
@@ -51,7 +51,7 @@ namespace VistingDoctor.Domain.UseCases
             return new SearchLookups
             {
                 SpecialistsList = specialists.value,
-                StausList = status.value
+                StatusList = status.value
             };
         }
 

@@ -8,16 +8,16 @@ namespace VistingDoctor.UI.CustomViews
         /// <summary>
         /// Holds a command for date changes; nothing in this class invokes it.
         /// </summary>
-        public static readonly BindableProperty SelctedDateChangedProperty = BindableProperty.Create(nameof(SelctedDateChanged), typeof(ICommand), typeof(RTLDatePicker), null, BindingMode.OneWay);
+        public static readonly BindableProperty SelectedDateChangedProperty = BindableProperty.Create(nameof(SelectedDateChanged), typeof(ICommand), typeof(RTLDatePicker), null, BindingMode.OneWay);
 
 
         /// <summary>
         /// Defaults to null when no command is bound.
         /// </summary>
-        public ICommand SelctedDateChanged
+        public ICommand SelectedDateChanged
         {
-            get => (ICommand)GetValue(SelctedDateChangedProperty);
-            set => SetValue(SelctedDateChangedProperty, value);
+            get => (ICommand)GetValue(SelectedDateChangedProperty);
+            set => SetValue(SelectedDateChangedProperty, value);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace VistingDoctor.UI.CustomViews
             
             if (string.IsNullOrEmpty(enteredText))
             {
-                boxEntry.FianlValue = "-1";
+                boxEntry.FinalValue = "-1";
             }
             else if (enteredText.Contains("-"))
             {
@@ -35,7 +35,7 @@ namespace VistingDoctor.UI.CustomViews
             // Writing Text raises TextChanged again; the second pass finds no minus or decimal
             // point, so it settles.
             boxEntry.Text = Utils.CleanStringFromDecimalPoints(enteredText);
-            boxEntry.FianlValue = string.IsNullOrEmpty(enteredText) ? "-1" : Utils.ConvertArabicIntegerToEnglish(boxEntry.Text);
+            boxEntry.FinalValue = string.IsNullOrEmpty(enteredText) ? "-1" : Utils.ConvertArabicIntegerToEnglish(boxEntry.Text);
         }
 
     }

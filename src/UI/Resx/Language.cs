@@ -38,7 +38,7 @@ namespace VistingDoctor.UI.Resx
         /// Switches between Arabic and English, tells the platform, and announces the new culture to
         /// the translate extensions.
         /// </summary>
-        public static void ChangeLanguge()
+        public static void ChangeLanguage()
         {
             var lang = IsArabic() ? Constants.EN_LANG_CODE : Constants.AR_LANG_CODE;
             Settings.SetValue(Constants.LANG_KEY, lang);

@@ -70,7 +70,7 @@ namespace VistingDoctor.UI.ViewModels
             // response.
             dataStoreFactory.SaveLoginInfo(loginResponse);
             var info = dataStoreFactory.GetUserInfo();
-            var fireRes = RegsiterToken();
+            var fireRes = RegisterToken();
             // CombineLatest waits until both the user info and the token result have emitted, then
             // navigates once with both.
             Observable.CombineLatest(info, fireRes, (userInfo, tokenResponse) =>
@@ -84,12 +84,12 @@ namespace VistingDoctor.UI.ViewModels
             }, LoginFailure);
         }
 
-        protected IObservable<RegisterTokenResponse> RegsiterToken()
+        protected IObservable<RegisterTokenResponse> RegisterToken()
         {
             var token = CrossFirebasePushNotification.Current.Token;
             // With no push token, or when registering it fails, a local failed response marked
-            // isOwnReponse stands in, so login still completes.
-            var ownResponse = Observable.Return(new RegisterTokenResponse() { success = false, isOwnReponse = true });
+            // isOwnResponse stands in, so login still completes.
+            var ownResponse = Observable.Return(new RegisterTokenResponse() { success = false, isOwnResponse = true });
             if (string.IsNullOrEmpty(token))
             {
                 return ownResponse;
@@ -117,7 +117,7 @@ namespace VistingDoctor.UI.ViewModels
         protected void LoginFailure(Exception error)
         {
             HideLoadingDialog();
-            HandleFilure(error, 0, false, false, false);
+            HandleFailure(error, 0, false, false, false);
         }
     }
 }

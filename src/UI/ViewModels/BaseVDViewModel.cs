@@ -192,7 +192,7 @@ namespace VistingDoctor.UI.ViewModels {
 
         /// <summary>
         /// Pass the navigation service here; with the parameterless constructor, navigationService
-        /// stays null and GoBack, ShowLogin and NaviageBack will throw.
+        /// stays null and GoBack, ShowLogin and NavigateBack will throw.
         /// </summary>
         public BaseVDViewModel(INavigationService navigationService) {
             this.navigationService = navigationService;
@@ -213,7 +213,7 @@ namespace VistingDoctor.UI.ViewModels {
 
         /// <summary>
         /// The base version only switches to the loading state. Subclasses override this to reissue
-        /// the call identified by ReqCode, the same code passed to HandleFilure.
+        /// the call identified by ReqCode, the same code passed to HandleFailure.
         /// </summary>
         public virtual void RetryRequest(int ReqCode = 0) {
             Loading = true;
@@ -230,7 +230,7 @@ namespace VistingDoctor.UI.ViewModels {
             await navigationService.NavigateAsync(Pages.LoginPage);
         }
 
-        public void NaviageBack(int backCount) {
+        public void NavigateBack(int backCount) {
 
             var backTo = "";
             var currentPath = navigationService.GetNavigationUriPath();
@@ -250,7 +250,7 @@ namespace VistingDoctor.UI.ViewModels {
         /// <summary>
         /// Handle exception that may occur when calling API
         /// </summary>
-        public void HandleFilure(Exception exception, int ReqCode = 0, bool ShowRetryButton = false, bool isFullScreen = true, bool isLogin = false) {
+        public void HandleFailure(Exception exception, int ReqCode = 0, bool ShowRetryButton = false, bool isFullScreen = true, bool isLogin = false) {
             // Error is raised first so that the state flags set by the branches below are applied
             // on top of it.
             if (isFullScreen)

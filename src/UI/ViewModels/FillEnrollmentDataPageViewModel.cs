@@ -114,11 +114,11 @@ namespace VistingDoctor.UI.ViewModels
             set { SetProperty(ref _salary, value); }
         }
 
-        private string _SalaryFianl;
-        public string SalaryFianl
+        private string _SalaryFinal;
+        public string SalaryFinal
         {
-            get { return _SalaryFianl; }
-            set { SetProperty(ref _SalaryFianl, value); }
+            get { return _SalaryFinal; }
+            set { SetProperty(ref _SalaryFinal, value); }
         }
 
         private string _notes;
@@ -135,11 +135,11 @@ namespace VistingDoctor.UI.ViewModels
             set { SetProperty(ref _ReEntriesCountSelectedItem, value); }
         }
 
-        private bool _IsExtrenalPractitioner;
-        public bool IsExtrenalPractitioner
+        private bool _IsExternalPractitioner;
+        public bool IsExternalPractitioner
         {
-            get { return _IsExtrenalPractitioner; }
-            set { SetProperty(ref _IsExtrenalPractitioner, value); }
+            get { return _IsExternalPractitioner; }
+            set { SetProperty(ref _IsExternalPractitioner, value); }
         }
 
         //error messages
@@ -269,7 +269,7 @@ namespace VistingDoctor.UI.ViewModels
             {
                 ReentriesCountHasError = false;
             });
-            SalaryTextCommand = new DelegateCommand<object>(SalaryChnaged);
+            SalaryTextCommand = new DelegateCommand<object>(SalaryChanged);
             SubmitCommand = new DelegateCommand(Submit);
 
             Init();
@@ -278,11 +278,11 @@ namespace VistingDoctor.UI.ViewModels
 
         /// <summary>
         /// Runs as the salary text changes and clears the error once there is any text; it reads
-        /// SalaryFianl and will throw if that is still null.
+        /// SalaryFinal and will throw if that is still null.
         /// </summary>
-        private void SalaryChnaged(object val)
+        private void SalaryChanged(object val)
         {
-            if (SalaryFianl.Length > 0)
+            if (SalaryFinal.Length > 0)
             {
                 SalaryHasError = false;
             }
@@ -299,7 +299,7 @@ namespace VistingDoctor.UI.ViewModels
                 doctorId = parameters.GetValue<string>(DOCTOR_ID);
                 // Practitioner type "3" marks an external practitioner, which turns on the visa
                 // fields and their checks; the type is read only when DOCTOR_ID is present.
-                IsExtrenalPractitioner = parameters.GetValue<string>(PRACTITIONER_TYPE) == "3";
+                IsExternalPractitioner = parameters.GetValue<string>(PRACTITIONER_TYPE) == "3";
             }
         }
 
@@ -357,7 +357,7 @@ namespace VistingDoctor.UI.ViewModels
         {
             if (IsValid())
             {
-                EnrollementInfoRequest request = new EnrollementInfoRequest();
+                EnrollmentInfoRequest request = new EnrollmentInfoRequest();
 
                 // Sent as a fixed "0"; no duration is worked out from the two contract dates.
                 request.ContractDurationInDays = "0";
@@ -368,14 +368,14 @@ namespace VistingDoctor.UI.ViewModels
                 request.ContractEndDate = ContractEndDateTime.ToString(DateFormatEN, locale);
                 // Visa dates are sent as null for anyone who is not an external practitioner, even
                 // if dates were picked earlier.
-                request.VisaEndDate = IsExtrenalPractitioner ? VisaEndDateTime.ToString(DateFormatEN, locale) : null;
-                request.VisaStartDate = IsExtrenalPractitioner ? VisaStartDateTime.ToString(DateFormatEN, locale) : null;
+                request.VisaEndDate = IsExternalPractitioner ? VisaEndDateTime.ToString(DateFormatEN, locale) : null;
+                request.VisaStartDate = IsExternalPractitioner ? VisaStartDateTime.ToString(DateFormatEN, locale) : null;
 
                 request.Id = doctorId;
                 request.Notes = Notes;
                 // Goes through double first, so "1500.5" becomes "1500.5"; the parse uses the
                 // current culture, as IsValid's check does.
-                request.Salary = Convert.ToDecimal(Convert.ToDouble(SalaryFianl)).ToString();
+                request.Salary = Convert.ToDecimal(Convert.ToDouble(SalaryFinal)).ToString();
                 // Index 0 is the one-visit item and 1 is multi-visit, matching the order built in
                 // Init; reordering that list flips this flag.
                 request.VisaIsSingleEntry = ReEntriesCountSelectedIndex == 0;
@@ -386,17 +386,17 @@ namespace VistingDoctor.UI.ViewModels
                 subscription = fillEnrollmentDataUseCase.FillEnrollmentData(request)
                     .SubscribeOn(iSchedulerFacade.GetIOScheduler())
                     .ObserveOn(iSchedulerFacade.GetMainScheduler())
-                    .Subscribe(EntollSuccess, EntollFailure);
+                    .Subscribe(EnrollSuccess, EnrollFailure);
             }
         }
 
-        private void EntollFailure(Exception ex)
+        private void EnrollFailure(Exception ex)
         {
             HideLoadingDialog();
-            HandleFilure(ex);
+            HandleFailure(ex);
         }
 
-        private void EntollSuccess(EnrollementInfoRes x)
+        private void EnrollSuccess(EnrollmentInfoRes x)
         {
             HideLoadingDialog();
             ShowToast(x.successMessage);
@@ -451,7 +451,7 @@ namespace VistingDoctor.UI.ViewModels
 
             // Visa dates and entry type are required only for external practitioners; for others
             // their flags are cleared so a leftover error cannot block submit.
-            if (IsExtrenalPractitioner) { 
+            if (IsExternalPractitioner) { 
                 if (VisaStartDate == null)
                 {
                     VisaStartErrorMsg = Resx.AppResources.enter_visa_startdate;
@@ -518,7 +518,7 @@ namespace VistingDoctor.UI.ViewModels
                 ReentriesCountHasError = false;
             }
 
-            if (!decimal.TryParse(SalaryFianl, out _))
+            if (!decimal.TryParse(SalaryFinal, out _))
             {
                 SalaryErrorMsg = Resx.AppResources.enter_salary;
                 SalaryHasError = true;

@@ -70,11 +70,11 @@ namespace VistingDoctor.UI.ViewModels
             set { SetProperty(ref _PatientsCountOperationsError, value); }
         }
 
-        private bool _PatientsCountReferalsError;
-        public bool PatientsCountReferalsError
+        private bool _PatientsCountReferralsError;
+        public bool PatientsCountReferralsError
         {
-            get { return _PatientsCountReferalsError; }
-            set { SetProperty(ref _PatientsCountReferalsError, value); }
+            get { return _PatientsCountReferralsError; }
+            set { SetProperty(ref _PatientsCountReferralsError, value); }
         }
         private bool _MCQHasError;
         public bool MCQHasError
@@ -84,7 +84,7 @@ namespace VistingDoctor.UI.ViewModels
         }
 
 
-        public string SelctedAnswerID { get; set; }
+        public string SelectedAnswerID { get; set; }
 
         private string VisitorPractitionerRequestId;
         public FillFinalEvaluationPageViewModel(IVDRepository vdrepository, ISchedulerFacade schedulerFacade, INavigationService navigationService) : base(navigationService)
@@ -136,12 +136,12 @@ namespace VistingDoctor.UI.ViewModels
 
             // Rebuilt from the flags so it is null when nothing is selected, which Validate treats
             // as a missing rating.
-            SelctedAnswerID = null;
+            SelectedAnswerID = null;
             foreach (var item in MCQItems)
             {
                 if (item.IsSelectedAnswer)
                 {
-                    SelctedAnswerID = item.id;
+                    SelectedAnswerID = item.id;
                 }
             }
             MCQHasError = false;
@@ -161,7 +161,7 @@ namespace VistingDoctor.UI.ViewModels
                     PatientsCount = PatientsCountTelescope,
                     OperationsCount = PatientsCountOperations,
                     TransefersCount = PatientsCountReferral,
-                    FinalEvaluationAnswerId = SelctedAnswerID
+                    FinalEvaluationAnswerId = SelectedAnswerID
                 };
 
                 ShowLoadingDialog();
@@ -183,7 +183,7 @@ namespace VistingDoctor.UI.ViewModels
                     {
                         HideLoadingDialog();
                         subscription.Dispose();
-                        HandleFilure(ex);
+                        HandleFailure(ex);
                     });
             }
         }
@@ -197,9 +197,9 @@ namespace VistingDoctor.UI.ViewModels
             LectsCountError = string.IsNullOrEmpty(LecturesCount);
             PatientsCountTelescopeError = string.IsNullOrEmpty(PatientsCountTelescope);
             PatientsCountOperationsError = string.IsNullOrEmpty(PatientsCountOperations);
-            PatientsCountReferalsError = string.IsNullOrEmpty(PatientsCountReferral);
-            MCQHasError = string.IsNullOrEmpty(SelctedAnswerID);
-            bool isValid = !LectsCountError && !PatientsCountTelescopeError && !PatientsCountOperationsError && !PatientsCountReferalsError && !MCQHasError;
+            PatientsCountReferralsError = string.IsNullOrEmpty(PatientsCountReferral);
+            MCQHasError = string.IsNullOrEmpty(SelectedAnswerID);
+            bool isValid = !LectsCountError && !PatientsCountTelescopeError && !PatientsCountOperationsError && !PatientsCountReferralsError && !MCQHasError;
             if (!isValid)
             {
                 ShowToast(Resx.AppResources.answe_all);

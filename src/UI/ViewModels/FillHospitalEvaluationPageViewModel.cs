@@ -15,11 +15,11 @@ namespace VistingDoctor.UI.ViewModels
     /// </summary>
     public class FillHospitalEvaluationPageViewModel : BaseVDViewModel
     {
-        public DelegateCommand MedicalTeamYesCommnad { get; set; }
-        public DelegateCommand MedicalTeamNoCommnad { get; set; }
-        public DelegateCommand MedicalTeamEdistsYesCommnad { get; set; }
-        public DelegateCommand MedicalTeamEdistsNoCommnad { get; set; }
-        public DelegateCommand SaveEvaluationCommnad { get; set; }
+        public DelegateCommand MedicalTeamYesCommand { get; set; }
+        public DelegateCommand MedicalTeamNoCommand { get; set; }
+        public DelegateCommand MedicalTeamExistsYesCommand { get; set; }
+        public DelegateCommand MedicalTeamExistsNoCommand { get; set; }
+        public DelegateCommand SaveEvaluationCommand { get; set; }
 
 
         /// <summary>
@@ -80,18 +80,18 @@ namespace VistingDoctor.UI.ViewModels
             set { SetProperty(ref _MedicalTeamExistsSelected, value); }
         }
 
-        private string _DeptArrangments;
-        public string DeptArrangments
+        private string _DeptArrangements;
+        public string DeptArrangements
         {
-            get { return _DeptArrangments; }
-            set { SetProperty(ref _DeptArrangments, value); }
+            get { return _DeptArrangements; }
+            set { SetProperty(ref _DeptArrangements, value); }
         }
 
-        private string _EqupmentEvaluation;
-        public string EqupmentEvaluation
+        private string _EquipmentEvaluation;
+        public string EquipmentEvaluation
         {
-            get { return _EqupmentEvaluation; }
-            set { SetProperty(ref _EqupmentEvaluation, value); }
+            get { return _EquipmentEvaluation; }
+            set { SetProperty(ref _EquipmentEvaluation, value); }
         }
 
         private string _PoliciesEvaluation;
@@ -136,18 +136,18 @@ namespace VistingDoctor.UI.ViewModels
             set { SetProperty(ref _Note, value); }
         }
 
-        private bool _ArragmentError;
-        public bool ArragmentError
+        private bool _ArrangementError;
+        public bool ArrangementError
         {
-            get { return _ArragmentError; }
-            set { SetProperty(ref _ArragmentError, value); }
+            get { return _ArrangementError; }
+            set { SetProperty(ref _ArrangementError, value); }
         }
 
-        private bool _EqupmentError;
-        public bool EqupmentError
+        private bool _EquipmentError;
+        public bool EquipmentError
         {
-            get { return _EqupmentError; }
-            set { SetProperty(ref _EqupmentError, value); }
+            get { return _EquipmentError; }
+            set { SetProperty(ref _EquipmentError, value); }
         }
 
         private bool _PoliciesError;
@@ -192,11 +192,11 @@ namespace VistingDoctor.UI.ViewModels
             set { SetProperty(ref _NoteError, value); }
         }
 
-        private bool _MedicalTeamEdistsError;
-        public bool MedicalTeamEdistsError
+        private bool _MedicalTeamExistsError;
+        public bool MedicalTeamExistsError
         {
-            get { return _MedicalTeamEdistsError; }
-            set { SetProperty(ref _MedicalTeamEdistsError, value); }
+            get { return _MedicalTeamExistsError; }
+            set { SetProperty(ref _MedicalTeamExistsError, value); }
         }
         private bool _MedicalTeamError;
         public bool MedicalTeamError
@@ -214,7 +214,7 @@ namespace VistingDoctor.UI.ViewModels
             // Each yes/no command sets its own flag, clears the opposite one, marks the question
             // answered and clears its error, so a previously shown error disappears as soon as the
             // user picks an answer.
-            MedicalTeamYesCommnad = new DelegateCommand(() =>
+            MedicalTeamYesCommand = new DelegateCommand(() =>
             {
                 MedicalTeamYes = true;
                 MedicalTeamNo = false;
@@ -222,28 +222,28 @@ namespace VistingDoctor.UI.ViewModels
                 MedicalTeamError = false;
 
             });
-            MedicalTeamNoCommnad = new DelegateCommand(() =>
+            MedicalTeamNoCommand = new DelegateCommand(() =>
             {
                 MedicalTeamNo = true;
                 MedicalTeamYes = false;
                 MedicalTeamSelected = true;
                 MedicalTeamError = false;
             });
-            MedicalTeamEdistsYesCommnad = new DelegateCommand(() =>
+            MedicalTeamExistsYesCommand = new DelegateCommand(() =>
             {
                 MedicalTeamExistsYes = true;
                 MedicalTeamExistsNo = false;
                 MedicalTeamExistsSelected = true;
-                MedicalTeamEdistsError = false;
+                MedicalTeamExistsError = false;
             });
-            MedicalTeamEdistsNoCommnad = new DelegateCommand(() =>
+            MedicalTeamExistsNoCommand = new DelegateCommand(() =>
             {
                 MedicalTeamExistsNo = true;
                 MedicalTeamExistsYes = false;
                 MedicalTeamExistsSelected = true;
-                MedicalTeamEdistsError = false;
+                MedicalTeamExistsError = false;
             });
-            SaveEvaluationCommnad = new DelegateCommand(SaveEvaluation);
+            SaveEvaluationCommand = new DelegateCommand(SaveEvaluation);
         }
 
         /// <summary>
@@ -272,8 +272,8 @@ namespace VistingDoctor.UI.ViewModels
                 FacilityEvaluationReq req = new FacilityEvaluationReq()
                 {
                     Id = requestID,
-                    Arrangments = DeptArrangments,
-                    Equipments = EqupmentEvaluation,
+                    Arrangments = DeptArrangements,
+                    Equipments = EquipmentEvaluation,
                     Policy = PoliciesEvaluation,
                     MedicalServices = MedicalServicesEvaluation,
                     IsTeamExist = MedicalTeamYes,
@@ -299,19 +299,19 @@ namespace VistingDoctor.UI.ViewModels
         private bool Validate()
         {
             // IsNullOrEmpty treats whitespace-only text as answered.
-            ArragmentError = string.IsNullOrEmpty(DeptArrangments);
-            EqupmentError = string.IsNullOrEmpty(EqupmentEvaluation);
+            ArrangementError = string.IsNullOrEmpty(DeptArrangements);
+            EquipmentError = string.IsNullOrEmpty(EquipmentEvaluation);
             PoliciesError = string.IsNullOrEmpty(PoliciesEvaluation);
             MedicalServicesError = string.IsNullOrEmpty(MedicalServicesEvaluation);
             PerformanceError = string.IsNullOrEmpty(PerformanceImprovement);
             VisitError = string.IsNullOrEmpty(VisitEvaluation);
             TechnicalError = string.IsNullOrEmpty(TechnicalEvaluation);
             MedicalTeamError = !MedicalTeamSelected;
-            MedicalTeamEdistsError = !MedicalTeamExistsSelected;
+            MedicalTeamExistsError = !MedicalTeamExistsSelected;
 
 
             // Every required answer blocks saving; Note is optional.
-            if (ArragmentError || EqupmentError || PoliciesError || MedicalServicesError || MedicalTeamError|| PerformanceError || VisitError || TechnicalError || MedicalTeamEdistsError)
+            if (ArrangementError || EquipmentError || PoliciesError || MedicalServicesError || MedicalTeamError|| PerformanceError || VisitError || TechnicalError || MedicalTeamExistsError)
             {
                 ShowToast(AppResources.answe_all);
                 return false;
@@ -332,12 +332,12 @@ namespace VistingDoctor.UI.ViewModels
 
 
         /// <summary>
-        /// Closes the dialog before HandleFilure so any failure UI is not hidden behind it.
+        /// Closes the dialog before HandleFailure so any failure UI is not hidden behind it.
         /// </summary>
         private void SaveEvalFailure(Exception ex)
         {
             HideLoadingDialog();
-            HandleFilure(ex);
+            HandleFailure(ex);
         }
     }
 }

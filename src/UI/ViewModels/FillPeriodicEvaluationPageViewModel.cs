@@ -28,7 +28,7 @@ namespace VistingDoctor.UI.ViewModels
         public static readonly string PeriodicEvaluationTitle = "PeriodicEvaluationTitle";
 
 
-        public DelegateCommand SaveEvaluationCommad { get; set; }
+        public DelegateCommand SaveEvaluationCommand { get; set; }
 
         private string _Notes;
         public string Notes
@@ -55,11 +55,11 @@ namespace VistingDoctor.UI.ViewModels
 
         private readonly IVDRepository vdrepository;
         private readonly ISchedulerFacade schedulerFacade;
-        public FillPeriodicEvaluationPageViewModel( IVDRepository vdrepositor,ISchedulerFacade schedulerFacade , INavigationService navigationService) : base(navigationService)
+        public FillPeriodicEvaluationPageViewModel( IVDRepository vdrepository,ISchedulerFacade schedulerFacade , INavigationService navigationService) : base(navigationService)
         {
-            vdrepository = vdrepositor;
+            this.vdrepository = vdrepository;
             this.schedulerFacade = schedulerFacade;
-            SaveEvaluationCommad = new DelegateCommand(SaveEvaluation);
+            SaveEvaluationCommand = new DelegateCommand(SaveEvaluation);
             Items = new ObservableCollection<EvaluationQuestion>();
         }
 
@@ -103,7 +103,7 @@ namespace VistingDoctor.UI.ViewModels
                     subscription.Dispose();
                     // Marks Error first so the page can show its error state; request code
                     // LOAD_FILL_INFO makes a retry reload.
-                    HandleFilure(ex, LOAD_FILL_INFO, false, true, false);
+                    HandleFailure(ex, LOAD_FILL_INFO, false, true, false);
                 });
         }
 
@@ -176,25 +176,25 @@ namespace VistingDoctor.UI.ViewModels
                 }    
             }
 
-            // Recomputed from the flags so SelctedAnswerID is null when nothing is selected and
+            // Recomputed from the flags so SelectedAnswerID is null when nothing is selected and
             // validation fails.
-            question.SelctedAnswerID = null;
+            question.SelectedAnswerID = null;
             foreach (Answer item in question.questionAnswerDto)
             {
                 if (item.IsSelectedAnswer) {
-                    question.SelctedAnswerID = item.id;
+                    question.SelectedAnswerID = item.id;
                 }
                 question.ErrorMessage = "";
             }
         }
 
 
-        private bool ValidateAnswes()
+        private bool ValidateAnswers()
         {
             foreach (EvaluationQuestion item in Items)
             {
                 if (item.IsMultiSelectQuestion) {
-                    if (string.IsNullOrEmpty(item.SelctedAnswerID)) {
+                    if (string.IsNullOrEmpty(item.SelectedAnswerID)) {
                         item.ErrorMessage = AppResources.answer_question;
                         item.HasError = true;
                     } else {
@@ -204,22 +204,22 @@ namespace VistingDoctor.UI.ViewModels
                 } else if (item.IsRangeQuestion) {
                     // -1 on either bound means that bound has not been entered; each combination
                     // gets its own message.
-                    if (item.RangeToFianl == -1 && item.RangeFromFianl == -1)
+                    if (item.RangeToFinal == -1 && item.RangeFromFinal == -1)
                     {
                         item.ErrorMessage = AppResources.answer_question;
                         item.HasError = true;
                     }
-                    else if (item.RangeToFianl == -1 && item.RangeFromFianl >-1)
+                    else if (item.RangeToFinal == -1 && item.RangeFromFinal >-1)
                     {
                         item.ErrorMessage = AppResources.to_required;
                         item.HasError = true;
                     }
-                    else if (item.RangeToFianl > -1 && item.RangeFromFianl == -1)
+                    else if (item.RangeToFinal > -1 && item.RangeFromFinal == -1)
                     {
                         item.ErrorMessage = AppResources.from_required;
                         item.HasError = true;
                     }
-                    else if (item.RangeToFianl < item.RangeFromFianl)
+                    else if (item.RangeToFinal < item.RangeFromFinal)
                     {
                         item.ErrorMessage = AppResources.max_less_min;
                         item.HasError = true;
@@ -258,7 +258,7 @@ namespace VistingDoctor.UI.ViewModels
         /// the notes row is always last.
         /// </summary>
         private void SaveEvaluation() {
-            if (ValidateAnswes())
+            if (ValidateAnswers())
             {
                 PeriodicEvaluationAnswers req = new PeriodicEvaluationAnswers() {
                     HospitalEnrollmentId = Items[0].hospitalEnrollmentId,
@@ -278,10 +278,10 @@ namespace VistingDoctor.UI.ViewModels
                         answers.Add(new PeriodicEvaluationQuestionAnswer() { 
                             EvaluationQuestionId = item.evaluationQuestionId,
                             HospitalEnrollmentId = item.hospitalEnrollmentId,
-                            McqEvaluationAnswerId = item.SelctedAnswerID,
+                            McqEvaluationAnswerId = item.SelectedAnswerID,
                             PeriodicEvaluationId = item.periodicEvaluationId,
-                            RangeFrom = item.RangeFromFianl,
-                            RangeTo = item.RangeToFianl
+                            RangeFrom = item.RangeFromFinal,
+                            RangeTo = item.RangeToFinal
                         });
                     }
                 }
@@ -308,7 +308,7 @@ namespace VistingDoctor.UI.ViewModels
                     }, (ex) => {
                         HideLoadingDialog();
                         subscription.Dispose();
-                        HandleFilure(ex);
+                        HandleFailure(ex);
                     });
            
             }

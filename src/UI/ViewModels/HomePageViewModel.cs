@@ -72,11 +72,11 @@ namespace VistingDoctor.UI.ViewModels
             set { SetProperty(ref _HasSearchAccess, value); }
         }
 
-        private bool _GeberalAccess;
-        public bool GeberalAccess
+        private bool _GeneralAccess;
+        public bool GeneralAccess
         {
-            get { return _GeberalAccess; }
-            set { SetProperty(ref _GeberalAccess, value); }
+            get { return _GeneralAccess; }
+            set { SetProperty(ref _GeneralAccess, value); }
         }
 
         private bool _MyTasksEnabled;
@@ -172,7 +172,7 @@ namespace VistingDoctor.UI.ViewModels
 
         private void UserInfoFail(Exception err)
         {
-            HandleFilure(err, 0, false, false);
+            HandleFailure(err, 0, false, false);
         }
 
 
@@ -208,10 +208,10 @@ namespace VistingDoctor.UI.ViewModels
         private async void OpenMyTasks()
         {
             MyTasksEnabled = false;
-            NavigationParameters parametres = new NavigationParameters(){
+            NavigationParameters parameters = new NavigationParameters(){
                 {VDSearchResultsViewModel.DATA_TYPE , VDSearchResultsViewModel.DataType.MyTasks }
             };
-            await navigationService.NavigateAsync(Pages.VDSearchResults, parametres);
+            await navigationService.NavigateAsync(Pages.VDSearchResults, parameters);
             MyTasksEnabled = true;
         }
 
@@ -244,11 +244,11 @@ namespace VistingDoctor.UI.ViewModels
 
         private async void ShowApprovedRequests()
         {
-            NavigationParameters parametres = new NavigationParameters
+            NavigationParameters parameters = new NavigationParameters
             {
                 {VDSearchResultsViewModel.DATA_TYPE , VDSearchResultsViewModel.DataType.ApprovedRequests}
             };
-            await navigationService.NavigateAsync(Pages.VDSearchResults, parametres);
+            await navigationService.NavigateAsync(Pages.VDSearchResults, parameters);
         }
 
 

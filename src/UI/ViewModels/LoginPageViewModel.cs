@@ -177,7 +177,7 @@ namespace VistingDoctor.UI.ViewModels
         /// </summary>
         public ObservableCollection<DoctorType> items { get; set; }
 
-        public int DcoctorTypeSelectedIndex { get; set; }
+        public int DoctorTypeSelectedIndex { get; set; }
         #endregion
 
 
@@ -220,11 +220,11 @@ namespace VistingDoctor.UI.ViewModels
             DoctorTypeChanged = new DelegateCommand(() =>
             {
                 // Any index other than 0 counts as external.
-                IsExternalDoctor = DcoctorTypeSelectedIndex != 0;
-                IsRegisteredDoctor = DcoctorTypeSelectedIndex == 0;
+                IsExternalDoctor = DoctorTypeSelectedIndex != 0;
+                IsRegisteredDoctor = DoctorTypeSelectedIndex == 0;
                 // The index must be 0 or 1 here, since it is read from items as it stands.
-                AnswerSelectedName = items[DcoctorTypeSelectedIndex].Title;
-                userType = items[DcoctorTypeSelectedIndex].Id;
+                AnswerSelectedName = items[DoctorTypeSelectedIndex].Title;
+                userType = items[DoctorTypeSelectedIndex].Id;
             });
             items = new ObservableCollection<DoctorType>() {
                 new DoctorType() {
@@ -237,9 +237,9 @@ namespace VistingDoctor.UI.ViewModels
                     Id=USER_EXTERNAL_DOCTOR
                 }
             };
-            // DcoctorTypeSelectedIndex is still 0 here, so the label starts as the first entry. It
+            // DoctorTypeSelectedIndex is still 0 here, so the label starts as the first entry. It
             // must run after items is filled.
-            AnswerSelectedName = items[DcoctorTypeSelectedIndex].Title;
+            AnswerSelectedName = items[DoctorTypeSelectedIndex].Title;
 
         }
 
@@ -253,7 +253,7 @@ namespace VistingDoctor.UI.ViewModels
             IsDoctor = true;
             IsEmployee = false;
             // The doctor tab takes the type its picker shows: registered (2) or external (3).
-            userType = items[DcoctorTypeSelectedIndex].Id;
+            userType = items[DoctorTypeSelectedIndex].Id;
         }
 
         void EmployeeClicked()
@@ -356,13 +356,13 @@ namespace VistingDoctor.UI.ViewModels
                 return false;
             }
 
-            if (!Utils.IsValiMobile(MobileNumberFinal))
+            if (!Utils.IsValidMobile(MobileNumberFinal))
             {
                 ShowToast(AppResources.enter_valid_mobile_no);
                 return false;
             }
 
-            if (!Utils.IsValiIqama(IqamaNoFinal))
+            if (!Utils.IsValidIqama(IqamaNoFinal))
             {
                 ShowToast(AppResources.enter_valid_iqama_no);
                 return false;

@@ -112,7 +112,7 @@ namespace VistingDoctor.UI.ViewModels
             this.dataStoreFactory = dataStoreFactory;
             this.iSchedulerFacade = iSchedulerFacade;
             LogoutCommand = new DelegateCommand(Logout);
-            LangCommand = new DelegateCommand(ChangeLanguge);
+            LangCommand = new DelegateCommand(ChangeLanguage);
             // The roles list must have at least one entry; only the first role is shown.
             MessagingCenter.Subscribe<object, VistingDoctor.Data.Entities.UserInfo>(this, USER_INFO, (sender, info) =>
             {
@@ -130,15 +130,15 @@ namespace VistingDoctor.UI.ViewModels
         private void Logout()
         {
             // Closes the menu before the confirmation dialog appears.
-            HideMenue();
+            HideMenu();
             // Not awaited, so the command returns at once and the dialog result is handled inside
             // ConfirmLogout.
             ConfirmLogout();
         }
-        private void ChangeLanguge()
+        private void ChangeLanguage()
         {
             // The language changes before AppConsts.Init runs, so Init sees the new language.
-            Language.ChangeLanguge();
+            Language.ChangeLanguage();
             AppConsts.Init();
           
             // Only on iOS is the role name refreshed and home reloaded with a cleared back stack.
@@ -151,7 +151,7 @@ namespace VistingDoctor.UI.ViewModels
 
         }
 
-        private void HideMenue()
+        private void HideMenu()
         {
             MessagingCenter.Send<object>(this, MainSlideMenu.TOGGLE_MENU);
         }
@@ -175,7 +175,7 @@ namespace VistingDoctor.UI.ViewModels
                    },
                    err =>
                    {
-                       HandleFilure(err, 0, false, false);
+                       HandleFailure(err, 0, false, false);
                    }
 
                );

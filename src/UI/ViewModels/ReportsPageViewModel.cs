@@ -17,7 +17,7 @@ namespace VistingDoctor.UI.ViewModels
 
 
         #region constants
-        public static string Go_BACK = "Go_BACK";
+        public static string GO_BACK = "Go_BACK";
         public static string LOAD_ERROR = "LOAD_ERROR";
         #endregion
 
@@ -56,7 +56,7 @@ namespace VistingDoctor.UI.ViewModels
             DoBackCommand = new DelegateCommand(() => { MessagingCenter.Send<object>(this, ReportsPage.BACK); });
             // These subscriptions are made in the constructor and last as long as the view model
             // does.
-            MessagingCenter.Subscribe<object>(this, Go_BACK, (sender) => { GoBack(); });
+            MessagingCenter.Subscribe<object>(this, GO_BACK, (sender) => { GoBack(); });
             MessagingCenter.Subscribe<object>(this, LOAD_ERROR, (sender) => {
                 // A load error shows a generic message with no retry button.
                 ShowRetry = false;

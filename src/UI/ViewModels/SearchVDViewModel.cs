@@ -29,54 +29,54 @@ namespace VistingDoctor.UI.ViewModels
 
         #endregion
 
-        #region SpecilizationItems
+        #region SpecializationItems
 
 
 
-        public ObservableCollection<LookupItem> SpecilizationItems { get; set; }
-
-
-        #endregion
-
-
-
-        #region StausItems
-
-
-
-        public ObservableCollection<LookupItem> StausItems { get; set; }
+        public ObservableCollection<LookupItem> SpecializationItems { get; set; }
 
 
         #endregion
 
 
-        #region SpecilizationSelectedIndex
 
-        int _SpecilizationSelectedIndex;
-        public int SpecilizationSelectedIndex
+        #region StatusItems
+
+
+
+        public ObservableCollection<LookupItem> StatusItems { get; set; }
+
+
+        #endregion
+
+
+        #region SpecializationSelectedIndex
+
+        int _SpecializationSelectedIndex;
+        public int SpecializationSelectedIndex
         {
-            get => _SpecilizationSelectedIndex;
+            get => _SpecializationSelectedIndex;
             set
             {
                 // -1 means nothing is selected and skips the lookup, so it is safe to use before
                 // the lists are filled.
                 if (value != -1)
                 {
-                    SpecilizationSelectedName = SpecilizationItems[value].text;
+                    SpecializationSelectedName = SpecializationItems[value].text;
                 }
-                SetProperty(ref _SpecilizationSelectedIndex, value);
+                SetProperty(ref _SpecializationSelectedIndex, value);
             }
         }
         #endregion
 
 
-        #region SpecilizationSelectedName
+        #region SpecializationSelectedName
 
-        String _SpecilizationSelectedName;
-        public String SpecilizationSelectedName
+        String _SpecializationSelectedName;
+        public String SpecializationSelectedName
         {
-            get => _SpecilizationSelectedName;
-            set => SetProperty(ref _SpecilizationSelectedName, value);
+            get => _SpecializationSelectedName;
+            set => SetProperty(ref _SpecializationSelectedName, value);
         }
         #endregion
 
@@ -102,7 +102,7 @@ namespace VistingDoctor.UI.ViewModels
             {
                 if (value != -1)
                 {
-                    StatusSelectedName = StausItems[value].text;
+                    StatusSelectedName = StatusItems[value].text;
                 }
 
                 SetProperty(ref _StatusSelectedIndex, value);
@@ -144,7 +144,7 @@ namespace VistingDoctor.UI.ViewModels
 
             // Filters load only once. After a successful load, each list holds at least its "All"
             // entry, so later visits skip the load.
-            if (SpecilizationItems.Count == 0 ||  StausItems.Count == 0)
+            if (SpecializationItems.Count == 0 ||  StatusItems.Count == 0)
             {
                 Loading = true;
                 Load();
@@ -157,7 +157,7 @@ namespace VistingDoctor.UI.ViewModels
         async void Load() {
 
             await Task.Delay(500);
-            GetSeachFilters();
+            GetSearchFilters();
         }
 
 
@@ -169,10 +169,10 @@ namespace VistingDoctor.UI.ViewModels
             SearchCommand = new DelegateCommand(DoSearch);
             // Set before the lists are created; this works only because -1 never indexes the
             // lists.
-            SpecilizationSelectedIndex = -1;
+            SpecializationSelectedIndex = -1;
             StatusSelectedIndex = -1;
-            SpecilizationItems = new ObservableCollection<LookupItem>();
-            StausItems = new ObservableCollection<LookupItem>();
+            SpecializationItems = new ObservableCollection<LookupItem>();
+            StatusItems = new ObservableCollection<LookupItem>();
 
         }
 
@@ -196,9 +196,9 @@ namespace VistingDoctor.UI.ViewModels
         /// </summary>
         string GetSpecializationVal()
         {
-            if (SpecilizationSelectedIndex != -1)
+            if (SpecializationSelectedIndex != -1)
             {
-                return SpecilizationItems[SpecilizationSelectedIndex].value;
+                return SpecializationItems[SpecializationSelectedIndex].value;
             }
             else
             {
@@ -209,7 +209,7 @@ namespace VistingDoctor.UI.ViewModels
         {
             if (StatusSelectedIndex != -1)
             {
-                return StausItems[StatusSelectedIndex].value;
+                return StatusItems[StatusSelectedIndex].value;
             }
             else
             {
@@ -224,9 +224,9 @@ namespace VistingDoctor.UI.ViewModels
             return nextPageIndex;
         }
 
-        void GetSeachFilters()
+        void GetSearchFilters()
         {
-            subscription = searchUsecase.GetSeachFilters()
+            subscription = searchUsecase.GetSearchFilters()
                     .SubscribeOn(iSchedulerFacade.GetIOScheduler())
                     .ObserveOn(iSchedulerFacade.GetMainScheduler())
                     .Subscribe(x =>
@@ -234,19 +234,19 @@ namespace VistingDoctor.UI.ViewModels
 
                         // Clears the lists before refilling them, so a retry does not add the
                         // items twice.
-                        SpecilizationItems.Clear();
+                        SpecializationItems.Clear();
                         // "All" sits at index 0, so server items start at index 1.
-                        SpecilizationItems.Add(new Data.Entities.LookupItem() {
+                        SpecializationItems.Add(new Data.Entities.LookupItem() {
                             text = AppResources.all,
                             value=null
                         });
-                        x.SpecialistsList.ForEach(SpecilizationItems.Add);
-                        StausItems.Clear();
-                        StausItems.Add(new Data.Entities.LookupItem() {
+                        x.SpecialistsList.ForEach(SpecializationItems.Add);
+                        StatusItems.Clear();
+                        StatusItems.Add(new Data.Entities.LookupItem() {
                             text = AppResources.all,
                             value = null
                         });
-                        x.StausList.ForEach(StausItems.Add);
+                        x.StatusList.ForEach(StatusItems.Add);
                         Success = true;
                         // Disposed after the first result, since the filters are fetched only once
                         // per request.
@@ -255,7 +255,7 @@ namespace VistingDoctor.UI.ViewModels
                     {
                         Error = true;
                         subscription.Dispose();
-                        HandleFilure(ex);
+                        HandleFailure(ex);
                     });
         }
 
@@ -267,7 +267,7 @@ namespace VistingDoctor.UI.ViewModels
         public override void RetryRequest(int ReqCode = 0)
         {
             base.RetryRequest(0);
-            GetSeachFilters();
+            GetSearchFilters();
         }
         #endregion
     }

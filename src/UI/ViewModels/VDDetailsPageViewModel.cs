@@ -25,7 +25,7 @@ namespace VistingDoctor.UI.ViewModels
         public static bool REFRESH;
         /// <summary>
         /// Only ACCEPT_REQ has an initializer, so REJECT_REQ is 0. Together with the 2 used by
-        /// Referesh, these codes tell HandleFilure which request failed.
+        /// Refresh, these codes tell HandleFailure which request failed.
         /// </summary>
         readonly int REJECT_REQ, ACCEPT_REQ = 1;
         ISchedulerFacade iSchedulerFacade;
@@ -88,11 +88,11 @@ namespace VistingDoctor.UI.ViewModels
             get => _NotesError;
             set => SetProperty(ref _NotesError, value);
         }
-        bool _NoneEmptyNotes;
-        public bool NoneEmptyNotes
+        bool _NonEmptyNotes;
+        public bool NonEmptyNotes
         {
-            get => _NoneEmptyNotes;
-            set => SetProperty(ref _NoneEmptyNotes, value);
+            get => _NonEmptyNotes;
+            set => SetProperty(ref _NonEmptyNotes, value);
         }
 
         public VDDetailsPageViewModel(
@@ -108,7 +108,7 @@ namespace VistingDoctor.UI.ViewModels
             AcceptRequestCommand = new DelegateCommand(AcceptRequest);
             RejectRequestCommand = new DelegateCommand(RejectRequest);
             FillVDInitialEvalCommand = new DelegateCommand(FillPeriodicEval);
-            RefreshCommand = new DelegateCommand(Referesh);
+            RefreshCommand = new DelegateCommand(Refresh);
             FacilityEvalCommand = new DelegateCommand(AddFacilityEvaluation);
         }
 
@@ -125,12 +125,12 @@ namespace VistingDoctor.UI.ViewModels
 
             if (parameters.ContainsKey(REQUEST_ID))
             {
-                // A stub holding only the id, enough for Referesh to fetch the full details.
+                // A stub holding only the id, enough for Refresh to fetch the full details.
                 VDInfo = new VisitingDoctorItem
                 {
                     id = parameters.GetValue<string>(REQUEST_ID)
                 };
-                Referesh();
+                Refresh();
             }
 
             if (REFRESH)
@@ -139,7 +139,7 @@ namespace VistingDoctor.UI.ViewModels
                 // changed. The flag is cleared before reloading so the reload happens only once.
                 VDSearchResultsViewModel.REFRESH = true;
                 REFRESH = false;
-                Referesh();
+                Refresh();
             }
 
         }
@@ -180,10 +180,10 @@ namespace VistingDoctor.UI.ViewModels
         private void AcceptReject(bool status)
         {
 
-            // Rejection needs notes. NoneEmptyNotes turns on the notes requirement in the view.
+            // Rejection needs notes. NonEmptyNotes turns on the notes requirement in the view.
             if (!status)
             {
-                NoneEmptyNotes = true;
+                NonEmptyNotes = true;
                 // While NotesError is set, both actions are blocked. This method clears it only on
                 // a path that passes these checks.
                 if (string.IsNullOrEmpty(Notes) || NotesError)
@@ -204,7 +204,7 @@ namespace VistingDoctor.UI.ViewModels
                 }
                 // Accepting drops the notes requirement, but Notes is still sent as is, and it may
                 // be null or empty.
-                NoneEmptyNotes = false;
+                NonEmptyNotes = false;
                 NotesError = false;
             }
 
@@ -227,7 +227,7 @@ namespace VistingDoctor.UI.ViewModels
                 ex =>
                 {
                     HideLoadingDialog();
-                    HandleFilure(ex, status ? ACCEPT_REQ : REJECT_REQ, false, false);
+                    HandleFailure(ex, status ? ACCEPT_REQ : REJECT_REQ, false, false);
                 }); ;
         }
         private void FillEnrollmentInfo()
@@ -247,7 +247,7 @@ namespace VistingDoctor.UI.ViewModels
             // opens directly. Any other count, including zero, opens the list page.
             if (VDInfo.periodicEvaluations.Count == 1)
             {
-                var items = Data.Converters.PerdiocEvalsDicToList.Convert(
+                var items = Data.Converters.PeriodicEvalsDicToList.Convert(
                     VDInfo.periodicEvaluations,
                     add_periodic_no);
                 NavigationParameters parametersToSend = new NavigationParameters
@@ -262,7 +262,7 @@ namespace VistingDoctor.UI.ViewModels
             {
                 NavigationParameters parametersToSend = new NavigationParameters
                 {
-                    {PeriodicEvalsListPageViewModel.ITEMS_LIST ,Data.Converters.PerdiocEvalsDicToList.Convert(
+                    {PeriodicEvalsListPageViewModel.ITEMS_LIST ,Data.Converters.PeriodicEvalsDicToList.Convert(
                         VDInfo.periodicEvaluations,
                     add_periodic_no) },
                     { PeriodicEvalsListPageViewModel.REQUEST_ID,VDInfo.id }
@@ -294,7 +294,7 @@ namespace VistingDoctor.UI.ViewModels
         }
 
 
-        private void Referesh()
+        private void Refresh()
         {
             IsBusy = true;
             // VDInfo.id must be set. On success the whole item is replaced with the server copy,
@@ -314,14 +314,14 @@ namespace VistingDoctor.UI.ViewModels
                 ex =>
                 {
                     IsBusy = false;
-                    HandleFilure(ex, 2);
+                    HandleFailure(ex, 2);
                 });
         }
 
         public override void RetryRequest(int ReqCode = 0)
         {
             base.RetryRequest(ReqCode);
-            Referesh();
+            Refresh();
         }
 
     }

@@ -106,7 +106,7 @@ namespace VistingDoctor.UI.ViewModels
 
                     case TYPE_SEARCH:
                         specializationID = parameters.GetValue<string>(SPECIALIZATION_ID);
-                        stausID = parameters.GetValue<string>(STATUS_ID);
+                        statusID = parameters.GetValue<string>(STATUS_ID);
 
                         PageTitle = search_work_requests;
                         NoContentMessage = no_search_results;
@@ -122,7 +122,7 @@ namespace VistingDoctor.UI.ViewModels
             }
         }
 
-        string specializationID, stausID;
+        string specializationID, statusID;
         public override void OnNavigatedTo(INavigationParameters parameters)
         {
             // An empty list means this is the first visit, so load page 1. Otherwise the current
@@ -165,7 +165,7 @@ namespace VistingDoctor.UI.ViewModels
                 case TYPE_SEARCH:
                     subscription = searchUsecase
                         .SearchVD(specializationID,
-                        stausID,
+                        statusID,
                         GetNextPageIndex(),
                         Constants.DOCTORS_PAGE_SIZE)
                     .SubscribeOn(iSchedulerFacade.GetIOScheduler())
@@ -182,7 +182,7 @@ namespace VistingDoctor.UI.ViewModels
                     break;
                 case TYPE_APPROVED_REQUEST:
                     subscription = searchUsecase
-                         .AppovedVDs(GetNextPageIndex(),
+                         .ApprovedVDs(GetNextPageIndex(),
                           Constants.DOCTORS_PAGE_SIZE)
                       .SubscribeOn(iSchedulerFacade.GetIOScheduler())
                       .ObserveOn(iSchedulerFacade.GetMainScheduler())
@@ -246,7 +246,7 @@ namespace VistingDoctor.UI.ViewModels
             // The error state is raised only when nothing is shown. With items on screen,
             // LoadMoreFail reports the failure instead.
             Error |= VDItems.Count == 0;
-            HandleFilure(
+            HandleFailure(
                 ex,
                 0,
                 Error, Error);

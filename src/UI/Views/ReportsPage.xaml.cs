@@ -35,7 +35,7 @@ namespace VistingDoctor.UI.Views
 				else
 				{
 					// At the first report page, the view model is asked to leave the page.
-					MessagingCenter.Send<object>(this, ReportsPageViewModel.Go_BACK);
+					MessagingCenter.Send<object>(this, ReportsPageViewModel.GO_BACK);
 				}
 			});
 		}

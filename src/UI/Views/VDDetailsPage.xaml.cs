@@ -15,14 +15,14 @@ namespace VistingDoctor.UI.Views
         /// <summary>
         /// The view model sets NotesError when a reject is tried without notes and then blocks
         /// both actions while it stays set; nothing in the view model clears it again. The notes
-        /// requirement (NoneEmptyNotes) is applied here: typed notes clear the error, and emptying
+        /// requirement (NonEmptyNotes) is applied here: typed notes clear the error, and emptying
         /// them while the requirement is on raises it again.
         /// </summary>
         void OnNotesTextChanged(object sender, TextChangedEventArgs e)
         {
             if (BindingContext is VDDetailsPageViewModel vm)
             {
-                vm.NotesError = vm.NoneEmptyNotes && string.IsNullOrWhiteSpace(e.NewTextValue);
+                vm.NotesError = vm.NonEmptyNotes && string.IsNullOrWhiteSpace(e.NewTextValue);
             }
         }
     }

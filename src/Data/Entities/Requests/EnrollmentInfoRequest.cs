@@ -4,7 +4,7 @@ namespace VistingDoctor.Data.Entities.Requests
     /// Enrollment contract body; dates, duration and salary are sent as strings, so formatting is
     /// up to the caller.
     /// </summary>
-    public class EnrollementInfoRequest
+    public class EnrollmentInfoRequest
     {
         public string Id { get; set; }
         public string ContractStartDate { get; set; }
@@ -20,7 +20,7 @@ namespace VistingDoctor.Data.Entities.Requests
     /// Response envelope for enrollment; value is a string and errorMessage carries the server text
     /// when success is false.
     /// </summary>
-    public class EnrollementInfoRes
+    public class EnrollmentInfoRes
     {
         public string errorDetails { get; set; }
         public string errorMessage { get; set; }

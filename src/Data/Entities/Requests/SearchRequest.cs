@@ -15,9 +15,9 @@ namespace VistingDoctor.Data.Entities.Requests
         /// Sets the enrolled-not-finished flag at construction; the other overload leaves it false
         /// unless set afterwards.
         /// </summary>
-        public SearchRequest(int pageNumber, int pageSize, bool onlyEnrolledNotFinishedReques, string statusId)
+        public SearchRequest(int pageNumber, int pageSize, bool onlyEnrolledNotFinishedRequests, string statusId)
         {
-            GetEnrolledNotFinishedReques = onlyEnrolledNotFinishedReques;
+            GetEnrolledNotFinishedReques = onlyEnrolledNotFinishedRequests;
             SearchQuery = new SearchQuery { PageSize = pageSize, PageNumber = pageNumber, StatusId = statusId };
 
 

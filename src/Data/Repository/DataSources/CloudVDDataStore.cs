@@ -20,16 +20,16 @@ namespace VistingDoctor.Data.Repository.DataSources
             this.cloudAPI = cloudAPI;
         }
 
-        public IObservable<EnrollementInfoRes> FillEnrollmentData(EnrollementInfoRequest request)
+        public IObservable<EnrollmentInfoRes> FillEnrollmentData(EnrollmentInfoRequest request)
         {
             return cloudAPI.API.FillEnrollmentData(request, Language.GetLangCode());
         }
 
-        public IObservable<SearchResults> SearchVds(string specilizationId,string statusId, int pageNumber, int pageSize)
+        public IObservable<SearchResults> SearchVds(string specializationId,string statusId, int pageNumber, int pageSize)
         {
             // Search always asks for enrolled, unfinished requests and filters by specialty and
             // status.
-            var searchRequest = new SearchRequest(pageNumber, pageSize, statusId) {GetEnrolledNotFinishedReques = true,SpecialtyId = specilizationId };
+            var searchRequest = new SearchRequest(pageNumber, pageSize, statusId) {GetEnrolledNotFinishedReques = true,SpecialtyId = specializationId };
 
 
             return cloudAPI.API.SearchVds(searchRequest, Language.GetLangCode());
@@ -69,7 +69,7 @@ namespace VistingDoctor.Data.Repository.DataSources
             return cloudAPI.API.SaveFacilityEvaluation(request, Language.GetLangCode());
         }
 
-        public IObservable<DoctorsDecistionResponse> UpdateVDStatus(string id, bool status, string notes)
+        public IObservable<DoctorsDecisionResponse> UpdateVDStatus(string id, bool status, string notes)
         {
             var request = new DecisionRequest();
             request.Id = id;

@@ -58,11 +58,11 @@ namespace VistingDoctor.Data.Repository.DataSources
         IObservable<SearchResults> SearchVds(SearchRequest searchRequest, [Header("Accept-Language")] string lang);
 
         [Post("/Api/VisitorPractitionerRequest/EnrollmentInfo")]
-        IObservable<EnrollementInfoRes> FillEnrollmentData(EnrollementInfoRequest request, [Header("Accept-Language")] string lang);
+        IObservable<EnrollmentInfoRes> FillEnrollmentData(EnrollmentInfoRequest request, [Header("Accept-Language")] string lang);
 
 
         [Post("/Api/VisitorPractitionerRequest/Decision")]
-        IObservable<DoctorsDecistionResponse> UpdateVDStatus(DecisionRequest decisionRequest, [Header("Accept-Language")] string lang);
+        IObservable<DoctorsDecisionResponse> UpdateVDStatus(DecisionRequest decisionRequest, [Header("Accept-Language")] string lang);
 
         /// <summary>
         /// The id placeholder in the route is filled from evaluationId through AliasAs, so renaming

@@ -23,15 +23,15 @@ namespace VistingDoctor.Data.Repository.DataSources
         /// The status flag carries the approve or reject decision for the request with this id;
         /// notes travel with it.
         /// </summary>
-        IObservable<DoctorsDecistionResponse> UpdateVDStatus(string id, bool status, string notes);
+        IObservable<DoctorsDecisionResponse> UpdateVDStatus(string id, bool status, string notes);
 
-        IObservable<EnrollementInfoRes> FillEnrollmentData(EnrollementInfoRequest request);
+        IObservable<EnrollmentInfoRes> FillEnrollmentData(EnrollmentInfoRequest request);
 
         /// <summary>
         /// Paging arguments are passed through to the search request along with the speciality and
         /// status filters.
         /// </summary>
-        IObservable<SearchResults> SearchVds(string specilizationId, string statusId, int pageNumber, int pageSize);
+        IObservable<SearchResults> SearchVds(string specializationId, string statusId, int pageNumber, int pageSize);
 
         IObservable<SearchResults> GetApprovedVDs(int pageNumber, int pageSize);
 

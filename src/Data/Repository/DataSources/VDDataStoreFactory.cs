@@ -8,7 +8,7 @@ using VistingDoctor.Data.Converters;
 using VistingDoctor.Data.Entities;
 using VistingDoctor.Data.Entities.Requests;
 using VistingDoctor.UI.Resx;
-using static VistingDoctor.Data.Converters.PerdiocEvalsDicToList;
+using static VistingDoctor.Data.Converters.PeriodicEvalsDicToList;
 using Settings = VistingDoctor.Data.Settings.Settings;
 
 namespace VistingDoctor.Data.Repository.DataSources
@@ -37,17 +37,17 @@ namespace VistingDoctor.Data.Repository.DataSources
             return cloudStore.GetApprovedVDs(pageNumber, pageSize);
         }
 
-        public IObservable<DoctorsDecistionResponse> UpdateVDStatus(string id, bool status, string notes)
+        public IObservable<DoctorsDecisionResponse> UpdateVDStatus(string id, bool status, string notes)
         {
             return cloudStore.UpdateVDStatus(id, status, notes);
         }
 
-        public IObservable<SearchResults> SearchVds(string specilizationId,string statusId,int pageNumber, int pageSize)
+        public IObservable<SearchResults> SearchVds(string specializationId,string statusId,int pageNumber, int pageSize)
         {
-            return cloudStore.SearchVds(specilizationId, statusId, pageNumber, pageSize);
+            return cloudStore.SearchVds(specializationId, statusId, pageNumber, pageSize);
         }
 
-        public IObservable<EnrollementInfoRes> FillEnrollmentData(EnrollementInfoRequest request)
+        public IObservable<EnrollmentInfoRes> FillEnrollmentData(EnrollmentInfoRequest request)
         {
             return cloudStore.FillEnrollmentData(request);
         }
@@ -127,7 +127,7 @@ namespace VistingDoctor.Data.Repository.DataSources
              {
                  // A null or unparsable cache entry makes the conversion throw, which falls
                  // through to the network path.
-                 return Observable.Return(localcache.GetUserInfo().JosnToObject<UserInfo>());
+                 return Observable.Return(localcache.GetUserInfo().JsonToObject<UserInfo>());
 
              }
              catch
@@ -138,7 +138,7 @@ namespace VistingDoctor.Data.Repository.DataSources
                  // the caller sees them.
                  userInfoObs.Subscribe(x =>
                  {
-                     localcache.SaveUserInfo(x.ObjectToJosn());
+                     localcache.SaveUserInfo(x.ObjectToJson());
                  }, ex =>{ });
                  return userInfoObs;
              }

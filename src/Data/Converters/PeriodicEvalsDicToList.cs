@@ -6,7 +6,7 @@ namespace VistingDoctor.Data.Converters
     /// <summary>
     /// Turns a key/value map into list items for display.
     /// </summary>
-    public static class PerdiocEvalsDicToList
+    public static class PeriodicEvalsDicToList
     {
         /// <summary>
         /// Items follow the dictionary's enumeration order, which Dictionary does not guarantee to

@@ -14,7 +14,7 @@ namespace VistingDoctor.Data.Entities
     /// <summary>
     /// success and value.isValid are separate flags on a status update.
     /// </summary>
-    public class DoctorsDecistionResponse
+    public class DoctorsDecisionResponse
     {
         public object errorDetails { get; set; }
         public object errorMessage { get; set; }
