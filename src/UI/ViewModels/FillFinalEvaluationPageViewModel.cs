@@ -49,11 +49,11 @@ namespace VistingDoctor.UI.ViewModels
             set { SetProperty(ref _PatientsCountReferral, value); }
         }
 
-        private bool _LectsCountError;
-        public bool LectsCountError
+        private bool _LecturesCountError;
+        public bool LecturesCountError
         {
-            get { return _LectsCountError; }
-            set { SetProperty(ref _LectsCountError, value); }
+            get { return _LecturesCountError; }
+            set { SetProperty(ref _LecturesCountError, value); }
         }
 
         private bool _PatientsCountTelescopeError;
@@ -194,12 +194,12 @@ namespace VistingDoctor.UI.ViewModels
         /// </summary>
         private bool Validate()
         {
-            LectsCountError = string.IsNullOrEmpty(LecturesCount);
+            LecturesCountError = string.IsNullOrEmpty(LecturesCount);
             PatientsCountTelescopeError = string.IsNullOrEmpty(PatientsCountTelescope);
             PatientsCountOperationsError = string.IsNullOrEmpty(PatientsCountOperations);
             PatientsCountReferralsError = string.IsNullOrEmpty(PatientsCountReferral);
             MCQHasError = string.IsNullOrEmpty(SelectedAnswerID);
-            bool isValid = !LectsCountError && !PatientsCountTelescopeError && !PatientsCountOperationsError && !PatientsCountReferralsError && !MCQHasError;
+            bool isValid = !LecturesCountError && !PatientsCountTelescopeError && !PatientsCountOperationsError && !PatientsCountReferralsError && !MCQHasError;
             if (!isValid)
             {
                 ShowToast(Resx.AppResources.answe_all);
